@@ -1,0 +1,17 @@
+namespace EPiServer.Install
+{
+	using System.Data.SqlClient;
+
+	internal interface IDatabaseInstaller
+	{
+		SqlConnection GlobalConn
+		{
+			get;
+		}
+
+		SqlTransaction GlobalTran
+		{
+			get;
+		}
+	}
+}

@@ -1,0 +1,165 @@
+using System;
+using System.Collections;
+using System.Configuration.Install;
+using System.IO;
+using ElektroPost.Win32;
+
+/// <summary>
+/// Copies a file over its destination and backs up any existing file to a sibling path, so Rollback
+/// can restore it and Commit can delete the backup.
+/// </summary>
+internal class FileDeployInstaller : Installer
+{
+    internal string SourceFilePath;
+
+    internal string DestinationFilePath;
+
+    internal string BackupFilePath;
+
+    internal bool DestinationExisted;
+
+    internal string[] PreviousVersionSuffixes = new string[2]
+    {
+        StringDecoder.DecodeString("ᓈᓝᓎᓖᓙᓕᓊᓝᓎᒗᓌᓜᓜ"),
+        StringDecoder.DecodeString("ᓈᓝᓎᓖᓙᓕᓊᓝᓎᒗᓓᓜ")
+    };
+
+    internal string RenamedFromPath = null;
+
+    internal string RenamedToPath = null;
+
+    public string GetDestinationPath()
+    {
+        return DestinationFilePath;
+    }
+
+    public FileDeployInstaller(string sourceFile, string destinationFile)
+    {
+        SourceFilePath = sourceFile;
+        DestinationFilePath = destinationFile;
+        BackupFilePath = destinationFile + StringDecoder.DecodeString("ᒗᓋᓊᓔ");
+        // Assumed true until Install finds no destination. Rollback deletes the destination only
+        // when this is false.
+        DestinationExisted = true;
+    }
+
+    public override void Install(IDictionary savedState)
+    {
+        base.Install(savedState);
+        string[] array = PreviousVersionSuffixes;
+        foreach (string text in array)
+        {
+            // When the destination ends with one of these suffixes, a sibling path is formed by
+            // dropping the suffix and adding its extension. If that file exists, it is moved aside
+            // in the same directory. Only the last rename is recorded for rollback.
+            if (!DestinationFilePath.EndsWith(text))
+            {
+                continue;
+            }
+            base.Context.LogMessage(string.Format(StringDecoder.DecodeString("ᒯᓘᓞᓗᓍᒉᓝᓎᓖᓙᓕᓊᓝᓎᒉᓏᓒᓕᓎᒉᒋᓤᒙᓦᒋ"), DestinationFilePath));
+            string text2 = DestinationFilePath.Substring(0, DestinationFilePath.Length - text.Length) + Path.GetExtension(text);
+            if (File.Exists(text2))
+            {
+                string text3 = Path.GetDirectoryName(text2) + StringDecoder.DecodeString("ᓅᓛᓎᓖᓘᓟᓎᓍᓈ") + Path.GetFileName(text2);
+                base.Context.LogMessage(string.Format(StringDecoder.DecodeString("ᒻᓎᓗᓊᓖᓒᓗᓐᒉᓗᓘᓗᒖᓝᓎᓖᓙᓕᓊᓝᓎᒉᓏᓒᓕᓎᒉᒋᓤᒙᓦᒋ"), text2));
+                File.Move(text2, text3);
+                RenamedFromPath = text2;
+                RenamedToPath = text3;
+            }
+        }
+        if (File.Exists(DestinationFilePath))
+        {
+            // For an identical file, nothing is copied or backed up, so Commit and Rollback have
+            // nothing of their own to undo.
+            if (AreFilesIdentical())
+            {
+                base.Context.LogMessage(string.Format(StringDecoder.DecodeString("ᒼᓔᓒᓙᓙᓒᓗᓐᒉᓞᓙᓐᓛᓊᓍᓎᒉᓘᓏᒉᓏᓒᓕᓎᒉᒋᓤᒙᓦᒋᒕᒉᓊᓕᓛᓎᓊᓍᓢᒉᓒᓍᓎᓗᓝᓒᓌᓊᓕᒉᓠᓒᓝᓑᒉᓜᓘᓞᓛᓌᓎᒗ"), DestinationFilePath));
+                return;
+            }
+            // The read-only check comes before the backup, so nothing is changed when the install
+            // is refused.
+            if (IsDestinationReadOnly())
+            {
+                throw new UnauthorizedAccessException(string.Format(StringDecoder.DecodeString("ᒽᓑᓎᒉᓏᓒᓕᓎᒉᒋᓤᒙᓦᒋᒉᓒᓜᒉᓛᓎᓊᓍᒖᓘᓗᓕᓢ"), DestinationFilePath));
+            }
+            base.Context.LogMessage(string.Format(StringDecoder.DecodeString("ᒽᓎᓖᓙᓘᓛᓊᓛᓢᒉᓋᓊᓌᓔᓒᓗᓐᒉᓞᓙᒉᓏᓒᓕᓎᒉᒋᓤᒙᓦᒋᒉᓝᓘᒉᒋᓤᒚᓦᒋ"), DestinationFilePath, BackupFilePath));
+            // Overwrite replaces a backup left over from an earlier run.
+            File.Copy(DestinationFilePath, BackupFilePath, overwrite: true);
+        }
+        else
+        {
+            DestinationExisted = false;
+        }
+        base.Context.LogMessage(string.Format(StringDecoder.DecodeString("ᒬᓘᓙᓢᓒᓗᓐᒉᓏᓒᓕᓎᒉᒋᓤᒙᓦᒋᒉᓝᓘᒉᒋᓤᒚᓦᒋ"), SourceFilePath, DestinationFilePath));
+        File.Copy(SourceFilePath, DestinationFilePath, overwrite: true);
+        if (!IsDestinationReadOnly())
+        {
+            File.SetLastWriteTime(DestinationFilePath, DateTime.Now);
+        }
+    }
+
+    public override void Commit(IDictionary savedState)
+    {
+        base.Commit(savedState);
+        if (File.Exists(BackupFilePath))
+        {
+            base.Context.LogMessage(string.Format(StringDecoder.DecodeString("ᒻᓎᓖᓘᓟᓒᓗᓐᒉᓋᓊᓌᓔᓎᓍᒉᓞᓙᒉᓏᓒᓕᓎᒉᒋᓤᒙᓦᒋ"), BackupFilePath));
+            File.Delete(BackupFilePath);
+        }
+    }
+
+    public override void Rollback(IDictionary savedState)
+    {
+        base.Rollback(savedState);
+        // The rename is undone before the destination is restored.
+        if (RenamedFromPath != null && RenamedToPath != null)
+        {
+            File.Move(RenamedToPath, RenamedFromPath);
+        }
+        if (File.Exists(BackupFilePath))
+        {
+            base.Context.LogMessage(string.Format(StringDecoder.DecodeString("ᒻᓎᓜᓝᓘᓛᓒᓗᓐᒉᓏᓒᓕᓎᒉᒋᓤᒙᓦᒋᒉᓝᓘᒉᓒᓝᓜᒉᓘᓛᓒᓐᓒᓗᓊᓕᒉᓜᓝᓊᓝᓎ"), DestinationFilePath));
+            if (File.Exists(DestinationFilePath))
+            {
+                File.Delete(DestinationFilePath);
+            }
+            File.Copy(BackupFilePath, DestinationFilePath, overwrite: true);
+            File.Delete(BackupFilePath);
+        }
+        if (!DestinationExisted)
+        {
+            base.Context.LogMessage(string.Format(StringDecoder.DecodeString("ᒻᓎᓖᓘᓟᓒᓗᓐᒉᓊᓍᓍᓎᓍᒉᓏᓒᓕᓎᒉᒋᓤᒙᓦᒋᒕᒉᓍᓒᓍᒉᓗᓘᓝᒉᓎᓡᓒᓜᓝᒉᓋᓎᓏᓘᓛᓎᒉᓒᓗᓜᓝᓊᓕᓕᓊᓝᓒᓘᓗ"), DestinationFilePath));
+            if (File.Exists(DestinationFilePath))
+            {
+                File.Delete(DestinationFilePath);
+            }
+        }
+    }
+
+    public bool IsDestinationReadOnly()
+    {
+        if (File.Exists(DestinationFilePath))
+        {
+            FileAttributes attributes = File.GetAttributes(DestinationFilePath);
+            return (attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly;
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Any error while reading either file counts as different, which forces a copy.
+    /// </summary>
+    internal bool AreFilesIdentical()
+    {
+        try
+        {
+            FileInfo file = new FileInfo(SourceFilePath);
+            FileInfo file2 = new FileInfo(DestinationFilePath);
+            return Crc32.Compute(file) == Crc32.Compute(file2);
+        }
+        catch
+        {
+            return false;
+        }
+    }
+}
