@@ -4,7 +4,7 @@ using System.Configuration.Install;
 using System.Reflection;
 using System.IO;
 using System.Collections;
-using BradeZo.Win32;
+using ElektroPost.Win32;
 using EPiServer.Install;
 
 /// <summary>
@@ -23,7 +23,7 @@ internal class GacAssemblyInstaller : System.Configuration.Install.AssemblyInsta
 
 	public override void Install(IDictionary savedState)
 	{
-		var product = InstallPackageManager.CreateMasterProduct(Path.GetDirectoryName(AssemblyPath));
+		var product = InstallPackageManager.CreateMasterProduct(System.IO.Path.GetDirectoryName(AssemblyPath));
 
 		// Version(string) throws on a malformed product version, which fails the whole install.
 		// Copying into the product folder happens only from version 4.12 on.
@@ -44,7 +44,7 @@ internal class GacAssemblyInstaller : System.Configuration.Install.AssemblyInsta
 			if (!Directory.Exists(versionFolder))
 				Directory.CreateDirectory(versionFolder);
 
-			string targetName = versionFolder + StringDecoder.DecodeString("ᓅ") + Path.GetFileName(AssemblyPath);
+			string targetName = versionFolder + StringDecoder.DecodeString("ᓅ") + System.IO.Path.GetFileName(AssemblyPath);
 			// An existing copy is replaced only when this parameter equals the expected value;
 			// otherwise an assembly already in the version folder is left as it is.
 			bool replaceExisting = Context.Parameters[StringDecoder.DecodeString("ᓘᓟᓎᓛᓠᓛᓒᓝᓎ")] == StringDecoder.DecodeString("ᓝᓛᓞᓎ");

@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using BradeZo.Win32;
+using ElektroPost.Win32;
 
 namespace EPiServer.Install
 {

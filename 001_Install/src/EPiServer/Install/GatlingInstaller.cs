@@ -10,7 +10,7 @@ using System.ServiceProcess;
 using System.Web.Services;
 using System.Web.Services.Description;
 using System.Xml.Schema;
-using BradeZo.Win32;
+using ElektroPost.Win32;
 using Microsoft.Win32;
 
 namespace EPiServer.Install

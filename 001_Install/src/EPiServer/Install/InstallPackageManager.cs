@@ -283,7 +283,7 @@ namespace EPiServer.Install
 
                             bool newInstall = new Version(package.InstallProduct.ProductVersion) >= new Version(4, 61, 0, 0) && !isUpgrade;
 
-                            DatabaseInstaller installer = new DatabaseInstaller(appTempDir + item.LocalFile,
+                            global::DatabaseInstaller installer = new global::DatabaseInstaller(appTempDir + item.LocalFile,
 																				Parameters[StringDecoder.DecodeString("ᓎᓙᓜᓊᓍᓖᓒᓗᓞᓜᓎᓛᓗᓊᓖᓎ")],
 																				Parameters[StringDecoder.DecodeString("ᓎᓙᓜᓊᓍᓖᓒᓗᓙᓊᓜᓜᓠᓘᓛᓍ")],
 																				newInstall);
@@ -480,7 +480,7 @@ namespace EPiServer.Install
             if (InstallerPaths.ContainsKey(sender))
             {
                 //Add install parameters to installers
-                if (sender is ParameterConfigInstaller || sender is DatabaseInstaller)
+                if (sender is ParameterConfigInstaller || sender is global::DatabaseInstaller)
                 {
                     foreach (DictionaryEntry d in SecureParameters)
                         if (!Transaction.Context.Parameters.ContainsKey(d.Key.ToString()))
@@ -824,6 +824,16 @@ namespace EPiServer.Install
             }
 
             return p;
+        }
+
+        /// <summary>
+        /// Returns the local <see cref="Product"/> installed in a folder, versioned by its master file.
+        /// </summary>
+        /// <param name="rootPath">The folder, or its bin sub folder, holding the master file.</param>
+        /// <returns>Returns a newly created local <see cref="Product"/>.</returns>
+        public static Product CreateMasterProduct(string rootPath)
+        {
+            return CreateLocalProduct(null, rootPath, "EPiServer.dll");
         }
 
         /// <summary>

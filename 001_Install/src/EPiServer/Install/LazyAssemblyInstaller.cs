@@ -1,5 +1,5 @@
 using System;
-using BradeZo.Win32;
+using ElektroPost.Win32;
 using System.IO;
 
 namespace EPiServer.Install
@@ -22,7 +22,7 @@ namespace EPiServer.Install
 		{
 			// Copying to the shared binaries folder and the GAC happens only when the product is
 			// version 4.12 or later and the file is a strong-named .dll.
-			bool GacSupported = new System.Version(InstallPackageManager.CreateMasterProduct(Path.GetDirectoryName(_fileName)).ProductVersion) >= new Version(4, 12, 0, 0);
+			bool GacSupported = new System.Version(InstallPackageManager.CreateMasterProduct(System.IO.Path.GetDirectoryName(_fileName)).ProductVersion) >= new Version(4, 12, 0, 0);
 			System.Reflection.AssemblyName ass = System.Reflection.AssemblyName.GetAssemblyName(_fileName);
 			if (GacSupported && ass.GetPublicKeyToken() != null && _fileName.ToLower().EndsWith(".dll"))
 			{
@@ -35,7 +35,7 @@ namespace EPiServer.Install
                 if (!Directory.Exists(binpath))
 					Directory.CreateDirectory(binpath);
 
-				string binfile = binpath + "\\" + Path.GetFileName(_fileName);
+				string binfile = binpath + "\\" + System.IO.Path.GetFileName(_fileName);
 				bool forceoverwrite = this.Context.Parameters["overwrite"] == "true";
 				// Skip if file already is copied to path (ie already installed on machine/another site)
 				if (!File.Exists(binfile) || forceoverwrite)

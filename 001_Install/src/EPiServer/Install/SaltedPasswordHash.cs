@@ -60,7 +60,7 @@ namespace EPiServer.Install
 			byte[] salted	= new byte[salt.Length + plainText.Length];
 
 			Array.Copy(salt, 0, salted, 0, salt.Length);
-			Array.Copy(plainText, 0, salted, salt.Length-1, plainText.Length);
+			Array.Copy(plainText, 0, salted, salt.Length, plainText.Length);
 
 			SHA1 algorithm	= new SHA1CryptoServiceProvider();
 

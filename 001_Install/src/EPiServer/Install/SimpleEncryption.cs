@@ -148,7 +148,20 @@ namespace EPiServer.Install
 		internal void SetKeyFromPassword(string pass) 
 		{
 			PasswordDeriveBytes	p	= new PasswordDeriveBytes(pass, new byte[0]);
-			TripleDes.Key		= p.CryptDeriveKey("TripleDES", "MD5", 16*8, new byte[8] );
+			try
+			{
+				TripleDes.Key		= p.CryptDeriveKey("TripleDES", "MD5", 16*8, new byte[8] );
+			}
+			catch (NotSupportedException)
+			{
+				// Runtimes without CryptoAPI (Mono) lack CryptDeriveKey: derive the same key as
+				// CryptoAPI does for 3DES from an MD5 hash, the MD5 of the hash XOR-ed into 64 bytes of 0x36.
+				byte[]	hash		= new MD5CryptoServiceProvider().ComputeHash(Encoding.UTF8.GetBytes(pass));
+				byte[]	buffer		= new byte[64];
+				for (int x=0; x<64; x++)
+					buffer[x]		= (byte)(0x36 ^ (x<hash.Length ? hash[x] : 0));
+				TripleDes.Key		= new MD5CryptoServiceProvider().ComputeHash(buffer);
+			}
 		}
 	}
 }

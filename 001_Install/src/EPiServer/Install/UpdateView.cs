@@ -155,7 +155,7 @@ namespace EPiServer.Install
 
 					LicenseStatus licenseStatus = updateManager.GetLicenseStatus(masterProduct);
 
-					if (licenseStatus != LicenseStatus.Licensed)
+					if (licenseStatus != LicenseStatus.OK)
 					{
 						Label licenseErrorLabel = new Label();
 						licenseErrorLabel.Attributes.Add("Translate", "#license" + licenseStatus.ToString().ToLower());							
@@ -382,7 +382,7 @@ namespace EPiServer.Install
 
 				int instanceId = int.Parse(HttpContext.Current.Request.ServerVariables["INSTANCE_ID"]);
 				
-		    installer.Install(instanceId, attributes["EPsConnection"], AppDomain.CurrentDomain.BaseDirectory, ViewState["TempDir"].ToString(), installPackage);
+		    installer.Install(instanceId, attributes["EPsConnection"], AppDomain.CurrentDomain.BaseDirectory, attributes["EPsAdminDir"], attributes["EPsEditDir"], ViewState["TempDir"].ToString(), installPackage, true);
 			} 
 			catch (Exception ex) 
 			{

@@ -168,9 +168,7 @@ namespace EPiServer.Install
 				
 				if ( sbReturn.Length > 0 )
 					sbReturn.Append(" and ");
-				else
-					sbReturn.Append("[");
-				sbReturn.Append(srcAttribute.Name);
+				sbReturn.Append("@" + srcAttribute.Name);
 				sbReturn.Append("=\"");
 				sbReturn.Append(srcAttribute.Value);
 				sbReturn.Append("\"");

@@ -4,8 +4,8 @@ using System.Configuration.Install;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Xml;
-using BradeZo.Win32.Metabase;
-using BradeZo.Win32.Security;
+using ElektroPost.Win32.Metabase;
+using ElektroPost.Win32.Security;
 
 namespace EPiServer.Install.Win32SystemSetup
 {
