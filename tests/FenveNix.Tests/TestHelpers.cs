@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using ElektroPost.Win32;
+using ElektroPost.Win32.Metabase;
 using EPiServer.Install;
 using Xunit;
 
@@ -47,6 +48,59 @@ namespace FenveNix.Tests
 		public void Dispose()
 		{
 			try { Directory.Delete(Path, true); } catch (IOException) { }
+		}
+	}
+
+	/// <summary>
+	/// A temporary folder holding the IIS metabase (IIS_METABASE points at it while it lives),
+	/// with helpers to make sites whose folders lie in it.
+	/// </summary>
+	public sealed class TempMetabase : IDisposable
+	{
+		public TempMetabase()
+		{
+			Folder = new TempFolder();
+			Environment.SetEnvironmentVariable("IIS_METABASE", Folder.File("metabase.xml"));
+		}
+
+		public TempFolder Folder { get; private set; }
+
+		/// <summary>
+		/// Makes a site folder with a master file of version 4.61.0.5 and a web.config with the
+		/// given appSettings, when <paramref name="withProduct"/>.
+		/// </summary>
+		public string SiteFolder(string name, bool withProduct, string appSettings = "")
+		{
+			string folder = Folder.File(name);
+			Directory.CreateDirectory(folder);
+			if (withProduct)
+			{
+				Directory.CreateDirectory(System.IO.Path.Combine(folder, "bin"));
+				System.IO.File.Copy(typeof(TempMetabase).Assembly.Location, System.IO.Path.Combine(folder, "bin/EPiServer.dll"));
+				Folder.Write(name + "/web.config", "<configuration><appSettings>" + appSettings + "</appSettings></configuration>");
+			}
+			return folder;
+		}
+
+		/// <summary>
+		/// Makes site <paramref name="instance"/> with its root at <paramref name="folder"/>.
+		/// </summary>
+		public IIsWebServer Site(int instance, string name, string folder)
+		{
+			System.DirectoryServices.DirectoryEntry site = new System.DirectoryServices.DirectoryEntry("IIS://localhost/W3SVC").Children.Add(instance.ToString(), "IIsWebServer");
+			site.Properties["ServerComment"].Value = name;
+			site.Properties["ServerBindings"].Value = ":80:" + name;
+			site.CommitChanges();
+			IIsWebVirtualDir root = new IIsWebServer(instance).CreateRoot();
+			root["Path"] = folder;
+			root.Save();
+			return new IIsWebServer(instance);
+		}
+
+		public void Dispose()
+		{
+			Environment.SetEnvironmentVariable("IIS_METABASE", null);
+			Folder.Dispose();
 		}
 	}
 
