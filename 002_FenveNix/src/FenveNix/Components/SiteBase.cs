@@ -6,10 +6,6 @@ using System.Windows.Forms;
 using ElektroPost.Win32;
 using FenveNix;
 using FenveNix.Components;
-using FenveNix.Installers;
-using FenveNix.Installers.EPiServer4;
-using FenveNix.Installers.EPiServer5;
-using FenveNix.Installers.EPiServer6;
 
 namespace FenveNix.Components
 {
@@ -59,6 +55,11 @@ namespace FenveNix.Components
         public abstract int IIsInstance { get; }
 
         public abstract string IIsPath { get; }
+
+        /// <summary>
+        /// The IIS application the site runs as, such as /LM/W3SVC/1/ROOT.
+        /// </summary>
+        public abstract string IisApplicationId { get; }
 
         public virtual bool IsEPiServerSite
         {

@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml;
 using EPiServer.Install;
-using EPiServerTools.Win32;
+using ElektroPost.Win32;
 using Microsoft.Win32;
 
 namespace FenveNix.Components

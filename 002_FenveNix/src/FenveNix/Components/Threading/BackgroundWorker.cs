@@ -193,6 +193,12 @@ namespace FenveNix.Components.Threading
 		#endregion
 	}
 
+	public delegate void BackgroundTaskEventHandler(object sender, DoWorkEventArgs e);
+
+	public delegate void CompletedTaskEventHandler(object sender, CompletedTaskEventArgs e);
+
+	public delegate void ProgressChangedEventHandler(object sender, ProgressChangedEventArgs e);
+
 	public class CancleEventArgs : EventArgs
 	{
 		protected bool	m_Cancel;

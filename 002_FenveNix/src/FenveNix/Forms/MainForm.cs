@@ -1,0 +1,184 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using ElektroPost.Win32.Metabase;
+using FenveNix.Components;
+using FenveNix.Controls.Tabs;
+
+namespace FenveNix.Forms
+{
+	/// <summary>
+	/// The main window: the sites of the IIS metabase in a tree, and the selected site's settings.
+	/// </summary>
+	public class MainForm : Form
+	{
+		#region Designer fields
+		private SplitContainer MainSplit;
+		private TreeView SiteTree;
+		private Panel SitePanel;
+		private MenuStrip MainMenu;
+		private ToolStripMenuItem SiteMenu;
+		private ToolStripMenuItem RefreshMenuItem;
+		#endregion
+
+		private ProgramOptions _options;
+
+		public MainForm()
+		{
+			InitializeComponent();
+			_options = ProgramOptions.Load() ?? new ProgramOptions();
+			_options.Save();
+			LoadSites();
+		}
+
+		private void InitializeComponent()
+		{
+			this.MainSplit = new SplitContainer();
+			this.SiteTree = new TreeView();
+			this.SitePanel = new Panel();
+			this.MainMenu = new MenuStrip();
+			this.SiteMenu = new ToolStripMenuItem();
+			this.RefreshMenuItem = new ToolStripMenuItem();
+			this.SuspendLayout();
+
+			this.SiteTree.Name = "SiteTree";
+			this.SiteTree.Dock = DockStyle.Fill;
+			this.SiteTree.HideSelection = false;
+			this.SiteTree.AfterSelect += new TreeViewEventHandler(SiteTree_AfterSelect);
+
+			this.SitePanel.Name = "SitePanel";
+			this.SitePanel.Dock = DockStyle.Fill;
+
+			this.MainSplit.Name = "MainSplit";
+			this.MainSplit.Dock = DockStyle.Fill;
+			this.MainSplit.Panel1.Controls.Add(this.SiteTree);
+			this.MainSplit.Panel2.Controls.Add(this.SitePanel);
+
+			this.RefreshMenuItem.Name = "RefreshMenuItem";
+			this.RefreshMenuItem.Text = "&Refresh";
+			this.RefreshMenuItem.Click += new EventHandler(RefreshMenuItem_Click);
+			this.SiteMenu.Name = "SiteMenu";
+			this.SiteMenu.Text = "&Site";
+			this.SiteMenu.DropDownItems.Add(this.RefreshMenuItem);
+			this.MainMenu.Name = "MainMenu";
+			this.MainMenu.Items.Add(this.SiteMenu);
+
+			this.Controls.Add(this.MainSplit);
+			this.Controls.Add(this.MainMenu);
+			this.MainMenuStrip = this.MainMenu;
+			this.ClientSize = new Size(900, 600);
+			this.Name = "MainForm";
+			this.Text = ApplicationInfo.Title + " " + ApplicationInfo.Version;
+			this.ResumeLayout(false);
+			this.PerformLayout();
+		}
+
+		/// <summary>
+		/// The program's options, saved in the working folder.
+		/// </summary>
+		public ProgramOptions Options
+		{
+			get { return _options; }
+		}
+
+		/// <summary>
+		/// The site of the selected node, or of the site node above it.
+		/// </summary>
+		public SiteBase SelectedSite
+		{
+			get
+			{
+				for (TreeNode node = SiteTree.SelectedNode; node != null; node = node.Parent)
+					if (node.Tag is SiteBase)
+						return (SiteBase)node.Tag;
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// Fills the tree: a node for each web site and virtual directory of the metabase, with
+		/// the nodes of the entities they hold below them.
+		/// </summary>
+		public void LoadSites()
+		{
+			SiteTree.BeginUpdate();
+			SiteTree.Nodes.Clear();
+			foreach (IIsWebServer server in IIsWebServer.List())
+			{
+				WebSite site = new WebSite(server);
+				TreeNode siteNode = AddSiteNode(SiteTree.Nodes, site);
+				IIsWebVirtualDir[] virtualDirs = server.ListVirtualDirectories();
+				if (virtualDirs != null)
+					foreach (IIsWebVirtualDir virtualDir in virtualDirs)
+						AddSiteNode(siteNode.Nodes, new VirtualDirectory(site, virtualDir));
+			}
+			SiteTree.ExpandAll();
+			SiteTree.EndUpdate();
+			ShowSite(null);
+		}
+
+		private TreeNode AddSiteNode(TreeNodeCollection nodes, SiteBase site)
+		{
+			TreeNode node = nodes.Add(site.Name);
+			node.Tag = site;
+			if (WebConfigEntity.IsValidParent(node))
+				AddEntityNode(node, new WebConfigEntity(site, "web.config"));
+			if (SiteServicesEntity.IsValidParent(node))
+				AddEntityNode(node, new SiteServicesEntity(site, "Services"));
+			return node;
+		}
+
+		private static void AddEntityNode(TreeNode parent, ManagerEntityBase entity)
+		{
+			((SiteBase)parent.Tag).Children.Add(entity);
+			parent.Nodes.Add(entity.Name).Tag = entity;
+		}
+
+		private void SiteTree_AfterSelect(object sender, TreeViewEventArgs e)
+		{
+			SiteBase site = e.Node.Tag as SiteBase;
+			if (site != null)
+			{
+				try
+				{
+					site.Config = SiteConfiguration.Load(site);
+				}
+				catch (Exception ex)
+				{
+					site.LoadConfiguration();
+					LoadErrorControl error = new LoadErrorControl();
+					error.ExceptionMessage = ex;
+					ShowControl(error);
+					return;
+				}
+			}
+			ShowSite(site);
+		}
+
+		/// <summary>
+		/// Shows the settings of a site, or nothing.
+		/// </summary>
+		private void ShowSite(SiteBase site)
+		{
+			ShowControl(null);
+		}
+
+		private void ShowControl(Control control)
+		{
+			SitePanel.Controls.Clear();
+			if (control != null)
+				SitePanel.Controls.Add(control);
+		}
+
+		private void RefreshMenuItem_Click(object sender, EventArgs e)
+		{
+			LoadSites();
+		}
+
+		protected override void OnClosed(EventArgs e)
+		{
+			_options.Save();
+			base.OnClosed(e);
+		}
+	}
+}
