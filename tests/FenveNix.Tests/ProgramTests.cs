@@ -39,10 +39,12 @@ namespace FenveNix.Tests
 			using (TempMetabase metabase = new TempMetabase())
 			{
 				IntranetWithShop(metabase);
+				string workingFolder = Environment.CurrentDirectory;
 				Environment.CurrentDirectory = metabase.Folder.Path;
 
 				using (MainForm form = new MainForm())
 				{
+					Environment.CurrentDirectory = workingFolder;
 					TreeNode site = Assert.Single(Find<TreeView>(form, "SiteTree").Nodes.Cast<TreeNode>());
 					Assert.Equal("Intranet", site.Text);
 					Assert.IsType<WebSite>(site.Tag);
