@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Windows.Forms;
 using ElektroPost.Win32.Metabase;
@@ -79,6 +80,17 @@ namespace FenveNix
         public string InstallerHeader;
 
         public bool OverwriteExistingFile = false;
+
+        //module
+        public FileInfo ModuleFile;
+        public bool InstallExampleTemplates;
+        public string OfflineDownloadDir;
+        public int UIPort;
+        public string UIPath;
+        public bool IsUIPortSecure;
+
+        //virtual path provider folders
+        public string VPPFolderPath;
 
         private string _parsedVersion;
         private ProgramOptions _options;

@@ -66,7 +66,7 @@ namespace FenveNix.Components
 
 		
 			LicenseStatus licenseStatus;
-			licenseStatus = LicenseStatus.NotValid;
+			licenseStatus = LicenseStatus.NotFound;
 
 			// Check validity
 			if (wizardInstallConfiguration.LicensedCompany != string.Empty &&
@@ -91,7 +91,7 @@ namespace FenveNix.Components
 			}
 
 
-			if (licenseStatus == LicenseStatus.Valid ||
+			if (licenseStatus == LicenseStatus.OK ||
 				(wizardInstallConfiguration.Action == SetupType.InstallLeeLoo && licenseStatus == LicenseStatus.NoSoftwareAgreement))
 			{
 				wizardInstallConfiguration.LicenseValidatedAndValid = true;
@@ -107,7 +107,7 @@ namespace FenveNix.Components
 					case LicenseStatus.Expired:
 						ApplicationInfo.ShowWarning("License has expired, please contact your supplier for more information.");
 						break;
-					case LicenseStatus.Disabled:
+					case LicenseStatus.Replaced:
 						ApplicationInfo.ShowWarning("License is no longer active, please contact your supplier for more information.");
 						break;
 					default:

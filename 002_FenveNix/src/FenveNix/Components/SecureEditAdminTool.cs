@@ -12,8 +12,8 @@ namespace FenveNix.Components
 	/// </summary>
 	public class SecureEditAdminTool
 	{
-		Components.SetupConfiguration _setupConfig;
-		public SecureEditAdminTool( Components.SetupConfiguration setupConfig )
+		SetupConfiguration _setupConfig;
+		public SecureEditAdminTool( SetupConfiguration setupConfig )
 		{
 			_setupConfig = setupConfig;
 			string parentVDirPath;

@@ -2,9 +2,7 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using FenveNix.Release;
 using FenveNix.Components;
-using FenveNix.Settings;
 
 namespace FenveNix.Controls
 {

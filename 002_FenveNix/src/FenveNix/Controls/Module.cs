@@ -210,7 +210,7 @@ namespace FenveNix.Controls
 			// is null.
 			CurrentSetupConfig.ModuleFile = moduleFile;
 			CurrentSetupConfig.OverwriteExistingFile = overwriteFilesBox.Checked;
-			CurrentSetupConfig.Action = EPiServer.Install.SetupType.AddOrRemoveModule;
+			CurrentSetupConfig.Action = SetupType.AddOrRemoveModule;
 			IsNextButtonEnabled = true;
 			IsPreviousButtonEnabled = true;
 			IsExitButtonEnabled = true;

@@ -100,7 +100,7 @@ namespace FenveNix.Controls
 		{
 			// The action is set here so every later page sees AddOrRemoveModule. Previous is off
 			// because nothing comes before this page.
-			CurrentSetupConfig.Action = EPiServer.Install.SetupType.AddOrRemoveModule;
+			CurrentSetupConfig.Action = SetupType.AddOrRemoveModule;
 			IsPreviousButtonEnabled = false;
             IsNextButtonEnabled = true;
 

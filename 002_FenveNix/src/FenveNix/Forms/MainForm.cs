@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Drawing;
 using System.Windows.Forms;
 using ElektroPost.Win32.Metabase;
@@ -19,6 +20,8 @@ namespace FenveNix.Forms
 		private MenuStrip MainMenu;
 		private ToolStripMenuItem SiteMenu;
 		private ToolStripMenuItem RefreshMenuItem;
+		private ToolStripMenuItem NewSiteMenuItem;
+		private ToolStripMenuItem UpgradeMenuItem;
 		#endregion
 
 		private ProgramOptions _options;
@@ -39,6 +42,8 @@ namespace FenveNix.Forms
 			this.MainMenu = new MenuStrip();
 			this.SiteMenu = new ToolStripMenuItem();
 			this.RefreshMenuItem = new ToolStripMenuItem();
+			this.NewSiteMenuItem = new ToolStripMenuItem();
+			this.UpgradeMenuItem = new ToolStripMenuItem();
 			this.SuspendLayout();
 
 			this.SiteTree.Name = "SiteTree";
@@ -59,7 +64,16 @@ namespace FenveNix.Forms
 			this.RefreshMenuItem.Click += new EventHandler(RefreshMenuItem_Click);
 			this.SiteMenu.Name = "SiteMenu";
 			this.SiteMenu.Text = "&Site";
+			this.NewSiteMenuItem.Name = "NewSiteMenuItem";
+			this.NewSiteMenuItem.Text = "&New site...";
+			this.NewSiteMenuItem.Click += new EventHandler(NewSiteMenuItem_Click);
+			this.UpgradeMenuItem.Name = "UpgradeMenuItem";
+			this.UpgradeMenuItem.Text = "&Upgrade...";
+			this.UpgradeMenuItem.Click += new EventHandler(UpgradeMenuItem_Click);
 			this.SiteMenu.DropDownItems.Add(this.RefreshMenuItem);
+			this.SiteMenu.DropDownItems.Add(new ToolStripSeparator());
+			this.SiteMenu.DropDownItems.Add(this.NewSiteMenuItem);
+			this.SiteMenu.DropDownItems.Add(this.UpgradeMenuItem);
 			this.MainMenu.Name = "MainMenu";
 			this.MainMenu.Items.Add(this.SiteMenu);
 
@@ -173,6 +187,61 @@ namespace FenveNix.Forms
 		private void RefreshMenuItem_Click(object sender, EventArgs e)
 		{
 			LoadSites();
+		}
+
+		/// <summary>
+		/// The address of the update service, from FenveNix.exe.config.
+		/// </summary>
+		private static string UpdateServiceUrl
+		{
+			get { return ConfigurationManager.AppSettings["UpdateServiceUrl"]; }
+		}
+
+		/// <summary>
+		/// Runs a wizard, and lists the sites again when it finished.
+		/// </summary>
+		private void RunWizard(InstallWizardFormBase wizard)
+		{
+			using (wizard)
+				if (wizard.ShowDialog(this) == DialogResult.OK)
+					LoadSites();
+		}
+
+		/// <summary>
+		/// Opens the new-site wizard, for the selected IIS site or for none.
+		/// </summary>
+		private void NewSiteMenuItem_Click(object sender, EventArgs e)
+		{
+			RunWizard(new InstallWizardForm(new InstallConfiguration(SelectedSite, false, SetupType.InstallLeeLoo, UpdateServiceUrl, _options)));
+		}
+
+		/// <summary>
+		/// Opens the upgrade wizard on the selected site: a site of the earlier product (3.x) is
+		/// upgraded to the version its upgrade needs, others to a version chosen in the wizard.
+		/// </summary>
+		private void UpgradeMenuItem_Click(object sender, EventArgs e)
+		{
+			SiteBase site = SelectedSite;
+			if (site == null)
+			{
+				ApplicationInfo.ShowMsg("Select the site to upgrade.");
+				return;
+			}
+			if (!site.IsValidConfiguration)
+				site.LoadConfiguration();
+			SetupType action = site.IsEPiServer3Site ? SetupType.Upgrade : SetupType.UpgradeLeeLoo;
+			bool noDb = site.Config == null || site.Config["EPsConnection"].Length == 0;
+			InstallConfiguration setup = new InstallConfiguration(site, noDb, action, UpdateServiceUrl, _options);
+			try
+			{
+				if (action == SetupType.Upgrade && !setup.LoadVersions())
+					return;
+				RunWizard(new UpgradeWizardForm(setup));
+			}
+			catch (Exception ex)
+			{
+				ApplicationInfo.ShowError(ex.Message);
+			}
 		}
 
 		protected override void OnClosed(EventArgs e)

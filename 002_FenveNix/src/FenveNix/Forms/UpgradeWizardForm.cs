@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 using System.ComponentModel;
-using FenveNix.Pages;
-using EPiServer.UpdateService;
 using FenveNix.Components;
 
 namespace FenveNix.Forms
