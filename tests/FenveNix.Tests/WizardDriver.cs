@@ -104,7 +104,8 @@ namespace FenveNix.Tests
 			setup.LicenseKey = "KEY";
 			setup.LicenseValidatedAndValid = true;
 			setup.IsOnlineAvailable = true;
-			setup.SelectedProduct = new Product { ProductName = "EPiServer", ProductVersion = version, ProductVersionedFile = "EPiServer.dll" };
+			if (version != null)
+				setup.SelectedProduct = new Product { ProductName = "EPiServer", ProductVersion = version, ProductVersionedFile = "EPiServer.dll" };
 			return setup;
 		}
 	}

@@ -1,9 +1,11 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 using EPiServer.Install;
 using FenveNix.Components;
 using FenveNix.Forms;
+using FenveNix.Pages;
 
 namespace FenveNix.Controls
 {
@@ -23,6 +25,8 @@ namespace FenveNix.Controls
 		private TextBox LicenseFileTextBox;
 		private Label VersionLabel;
 		private ComboBox VersionComboBox;
+		private Label OfflineFolderLabel;
+		private TextBox OfflineFolderTextBox;
 
 		public General() : this(null)
 		{
@@ -60,7 +64,9 @@ namespace FenveNix.Controls
 					VersionComboBox.Items.Add(product.ProductVersion);
 			if (VersionComboBox.Items.Count > 0)
 				VersionComboBox.SelectedIndex = VersionComboBox.Items.Count - 1;
-			IsNextButtonEnabled = VersionComboBox.Items.Count > 0;
+			if (CurrentSetupConfig.OfflineInstallPath != null)
+				OfflineFolderTextBox.Text = CurrentSetupConfig.OfflineInstallPath;
+			IsNextButtonEnabled = true;
 			return true;
 		}
 
@@ -69,7 +75,9 @@ namespace FenveNix.Controls
 		}
 
 		/// <summary>
-		/// Keeps the choices and checks the licence; a refused licence keeps the wizard here.
+		/// Keeps the choices and checks the licence; a refused licence keeps the wizard here. When
+		/// the update server cannot be reached the setup goes offline, and installs from the
+		/// offline package folder given.
 		/// </summary>
 		public bool OnNextStep()
 		{
@@ -77,10 +85,38 @@ namespace FenveNix.Controls
 			CurrentSetupConfig.LicensedTo = LicensedToTextBox.Text;
 			CurrentSetupConfig.LicenseKey = LicenseKeyTextBox.Text;
 			CurrentSetupConfig.LicenseFilePath = LicenseFileTextBox.Text.Length > 0 ? LicenseFileTextBox.Text : null;
-			CurrentSetupConfig.SelectedProduct = CurrentSetupConfig.Products[VersionComboBox.SelectedIndex];
-			if (CurrentSetupConfig.LicenseFilePath != null)
-				return LicenseValidation.TestLicense(CurrentSetupConfig.LicenseFilePath, CurrentSetupConfig);
-			return LicenseValidation.TestLicense(CurrentSetupConfig);
+			CurrentSetupConfig.SelectedProduct = VersionComboBox.SelectedIndex < 0 ? null : CurrentSetupConfig.Products[VersionComboBox.SelectedIndex];
+			CurrentSetupConfig.IsOfflineInstallation = false;
+			bool licensed = CurrentSetupConfig.LicenseFilePath != null
+				? LicenseValidation.TestLicense(CurrentSetupConfig.LicenseFilePath, CurrentSetupConfig)
+				: LicenseValidation.TestLicense(CurrentSetupConfig);
+			if (!licensed)
+				return false;
+			if (CurrentSetupConfig.IsOfflineInstallation)
+				return UseOfflinePackage(OfflineFolderTextBox.Text);
+			if (CurrentSetupConfig.SelectedProduct == null)
+			{
+				ApplicationInfo.ShowMsg("Please choose a version.");
+				return false;
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Installs from an offline package folder; a folder without a package definition is
+		/// refused.
+		/// </summary>
+		private bool UseOfflinePackage(string folder)
+		{
+			string definition = Path.Combine(folder, FinishOffline.PackageFileName);
+			if (folder.Length == 0 || !File.Exists(definition))
+			{
+				ApplicationInfo.ShowWarning("The update server cannot be reached. Choose the folder of an offline package, made by the create offline package wizard, to install from.");
+				return false;
+			}
+			CurrentSetupConfig.OfflineInstallPath = folder;
+			CurrentSetupConfig.OfflineInstallVersion = BinarySerializer.DeserializePackage(definition).InstallProduct.ProductVersion;
+			return true;
 		}
 
 		#endregion
@@ -97,12 +133,14 @@ namespace FenveNix.Controls
 			this.LicenseFileTextBox = new TextBox();
 			this.VersionLabel = new Label();
 			this.VersionComboBox = new ComboBox();
+			this.OfflineFolderLabel = new Label();
+			this.OfflineFolderTextBox = new TextBox();
 			this.SuspendLayout();
 
-			Label[] labels = { CompanyLabel, LicensedToLabel, LicenseKeyLabel, LicenseFileLabel, VersionLabel };
-			Control[] inputs = { CompanyTextBox, LicensedToTextBox, LicenseKeyTextBox, LicenseFileTextBox, VersionComboBox };
-			string[] texts = { "Licensed company", "Licensed to", "License key", "License file", "Version" };
-			string[] names = { "CompanyTextBox", "LicensedToTextBox", "LicenseKeyTextBox", "LicenseFileTextBox", "VersionComboBox" };
+			Label[] labels = { CompanyLabel, LicensedToLabel, LicenseKeyLabel, LicenseFileLabel, VersionLabel, OfflineFolderLabel };
+			Control[] inputs = { CompanyTextBox, LicensedToTextBox, LicenseKeyTextBox, LicenseFileTextBox, VersionComboBox, OfflineFolderTextBox };
+			string[] texts = { "Licensed company", "Licensed to", "License key", "License file", "Version", "Offline package" };
+			string[] names = { "CompanyTextBox", "LicensedToTextBox", "LicenseKeyTextBox", "LicenseFileTextBox", "VersionComboBox", "OfflineFolderTextBox" };
 			for (int i = 0; i < labels.Length; i++)
 			{
 				labels[i].Location = new Point(68, 24 + i * 32);

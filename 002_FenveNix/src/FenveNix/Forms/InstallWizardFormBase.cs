@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using EPiServer.Install;
 using FenveNix.Components;
 using FenveNix.Controls;
+using FenveNix.Pages;
 
 namespace FenveNix.Forms
 {
@@ -165,22 +166,31 @@ namespace FenveNix.Forms
 		}
 
 		/// <summary>
-		/// Runs the setup's install: gets its package, downloads it into DownloadDir, and installs
-		/// it with the setup's values as install parameters, telling the progress control how far
-		/// it has come. What it did is left in InstallResult; a failure throws.
+		/// Runs the setup's install: gets its package, from the update service into DownloadDir or
+		/// from the offline package folder, and installs it with the setup's values as install
+		/// parameters, telling the progress control how far it has come. What it did is left in
+		/// InstallResult; a failure throws.
 		/// </summary>
 		public void Install(InstallProgress progress)
 		{
 			SetupConfiguration setup = _setupConfiguration;
-			InstallPackage package = setup.Action == SetupType.InstallLeeLoo
-				? setup.UpdateManager.RequestInstall(setup.SelectedProduct)
-				: setup.UpdateManager.RequestUpgrade(setup.MasterProduct, setup.SelectedProduct);
+			InstallPackage package;
+			string packageDir = DownloadDir;
+			if (setup.IsOfflineInstallation)
+			{
+				packageDir = setup.OfflineInstallPath;
+				package = BinarySerializer.DeserializePackage(Path.Combine(packageDir, FinishOffline.PackageFileName));
+			}
+			else if (setup.Action == SetupType.InstallLeeLoo)
+				package = setup.UpdateManager.RequestInstall(setup.SelectedProduct);
+			else
+				package = setup.UpdateManager.RequestUpgrade(setup.MasterProduct, setup.SelectedProduct);
 
 			InstallPackageManager manager = new InstallPackageManager();
 			progress.PackageCount = package.InstallUnits.Length;
 			manager.UnitDownload += delegate(object sender, EventArgs e) { progress.AdvanceDownloadStep("Downloading " + ((InstallUnit)sender).LocalFile); };
 			manager.InstallingItem += delegate(object sender, MessageEventArgs e) { progress.AdvanceInstallStep(e.Message); };
-			DownloadSummary summary = manager.Download(DownloadDir, package);
+			DownloadSummary summary = manager.Download(packageDir, package);
 
 			bool isUpgrade = setup.Action != SetupType.InstallLeeLoo;
 			string connection = setup.NoDb ? null : (isUpgrade ? setup.SiteConfig["EPsConnection"] : setup.Connection);
@@ -195,7 +205,7 @@ namespace FenveNix.Forms
 				manager.AddParameter("EPsEditDir", setup.EditPath);
 				manager.AddParameter("EPsAdminDir", setup.AdminPath);
 			}
-			manager.Install(setup.SiteInstance, connection, setup.DestinationDir, setup.AdminPath, setup.EditPath, DownloadDir, package, isUpgrade);
+			manager.Install(setup.SiteInstance, connection, setup.DestinationDir, setup.AdminPath, setup.EditPath, packageDir, package, isUpgrade);
 
 			_installResult = string.Format("{0} {1} was installed into {2}.\r\n{3}", package.InstallProduct.ProductName, package.InstallProduct.ProductVersion, setup.DestinationDir, summary);
 		}

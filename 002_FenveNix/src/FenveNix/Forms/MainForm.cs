@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using ElektroPost.Win32.Metabase;
 using FenveNix.Components;
+using FenveNix.Controls;
 using FenveNix.Controls.Tabs;
 
 namespace FenveNix.Forms
@@ -22,6 +23,7 @@ namespace FenveNix.Forms
 		private ToolStripMenuItem RefreshMenuItem;
 		private ToolStripMenuItem NewSiteMenuItem;
 		private ToolStripMenuItem UpgradeMenuItem;
+		private ToolStripMenuItem OfflinePackageMenuItem;
 		#endregion
 
 		private ProgramOptions _options;
@@ -44,6 +46,7 @@ namespace FenveNix.Forms
 			this.RefreshMenuItem = new ToolStripMenuItem();
 			this.NewSiteMenuItem = new ToolStripMenuItem();
 			this.UpgradeMenuItem = new ToolStripMenuItem();
+			this.OfflinePackageMenuItem = new ToolStripMenuItem();
 			this.SuspendLayout();
 
 			this.SiteTree.Name = "SiteTree";
@@ -73,7 +76,11 @@ namespace FenveNix.Forms
 			this.SiteMenu.DropDownItems.Add(this.RefreshMenuItem);
 			this.SiteMenu.DropDownItems.Add(new ToolStripSeparator());
 			this.SiteMenu.DropDownItems.Add(this.NewSiteMenuItem);
+			this.OfflinePackageMenuItem.Name = "OfflinePackageMenuItem";
+			this.OfflinePackageMenuItem.Text = "Create &offline package...";
+			this.OfflinePackageMenuItem.Click += new EventHandler(OfflinePackageMenuItem_Click);
 			this.SiteMenu.DropDownItems.Add(this.UpgradeMenuItem);
+			this.SiteMenu.DropDownItems.Add(this.OfflinePackageMenuItem);
 			this.MainMenu.Name = "MainMenu";
 			this.MainMenu.Items.Add(this.SiteMenu);
 
@@ -242,6 +249,14 @@ namespace FenveNix.Forms
 			{
 				ApplicationInfo.ShowError(ex.Message);
 			}
+		}
+
+		/// <summary>
+		/// Opens the wizard that writes offline packages.
+		/// </summary>
+		private void OfflinePackageMenuItem_Click(object sender, EventArgs e)
+		{
+			RunWizard(new OfflineInstallWizardForm(new InstallConfiguration(null, true, SetupType.InstallLeeLoo, UpdateServiceUrl, _options)));
 		}
 
 		protected override void OnClosed(EventArgs e)
