@@ -86,6 +86,10 @@ namespace FenveNix.Components
 
 		private object _configChangeSyncRoot = new object();
 
+		private SiteBase _siteBase;
+		private System.Configuration.Configuration _configuration;
+		private object _settings;
+
 		static SiteConfiguration()
 		{
 			_sensitiveSettings = new string[] {
@@ -132,6 +136,7 @@ namespace FenveNix.Components
 
 		public SiteConfiguration( SiteBase siteBase ) : this()
 		{
+			_siteBase = siteBase;
 			if (siteBase.Path != null && Directory.Exists(siteBase.Path))
 				_configPath = Path.Combine( siteBase.Path, "web.config" );
 		}
@@ -221,6 +226,99 @@ namespace FenveNix.Components
 			return configuration[ key ].IsEncrypted;
 		}
 
+		#region Configuration section region
+
+		/// <summary>
+		/// The site's web.config read through System.Configuration, its section types loaded
+		/// from the site's bin folder.
+		/// </summary>
+		private System.Configuration.Configuration Configuration
+		{
+			get
+			{
+				if (_configuration == null)
+				{
+					System.Configuration.ExeConfigurationFileMap map = new System.Configuration.ExeConfigurationFileMap();
+					map.ExeConfigFilename = _configPath;
+					_configuration = System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(map, System.Configuration.ConfigurationUserLevel.None);
+				}
+				return _configuration;
+			}
+		}
+
+		/// <summary>
+		/// The settings of the site element of the episerver section that identifies this site,
+		/// or null when the section holds none.
+		/// </summary>
+		public object Settings
+		{
+			get
+			{
+				if (_settings == null)
+				{
+					ResolveEventHandler resolver = new ResolveEventHandler(ResolveSiteAssembly);
+					AppDomain.CurrentDomain.AssemblyResolve += resolver;
+					try
+					{
+						object section = Configuration.GetSection("episerver");
+						if (section == null)
+							return null;
+						foreach (object siteElement in (IEnumerable)section.GetType().GetProperty("Sites").GetValue(section, null))
+							if (new SiteIdentification(_siteBase, siteElement).IsMatchingSiteElement)
+								_settings = siteElement.GetType().GetProperty("SiteSettings").GetValue(siteElement, null);
+					}
+					finally
+					{
+						AppDomain.CurrentDomain.AssemblyResolve -= resolver;
+					}
+				}
+				return _settings;
+			}
+		}
+
+		public System.Configuration.ConnectionStringSettingsCollection ConnectionStringCollection
+		{
+			get { return Configuration.ConnectionStrings.ConnectionStrings; }
+		}
+
+		/// <summary>
+		/// The connection string the site's settings name, or else its EPsConnection setting.
+		/// </summary>
+		public string ConnectionString
+		{
+			get
+			{
+				PropertyInfo name = Settings == null ? null : Settings.GetType().GetProperty("ConnectionStringName");
+				if (name == null)
+					return this["EPsConnection"];
+				System.Configuration.ConnectionStringSettings settings = ConnectionStringCollection[(string)name.GetValue(Settings, null)];
+				return settings == null ? string.Empty : settings.ConnectionString;
+			}
+		}
+
+		/// <summary>
+		/// The value of a property of the site's settings, or null.
+		/// </summary>
+		private string GetSettingsValue( string key )
+		{
+			PropertyInfo property = Settings == null ? null : Settings.GetType().GetProperty(key);
+			object value = property == null ? null : property.GetValue(Settings, null);
+			return value == null ? null : value.ToString();
+		}
+
+		private static bool IsModified(System.Configuration.ConfigurationElement element)
+		{
+			return (bool)typeof(System.Configuration.ConfigurationElement).GetMethod("IsModified", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(element, null);
+		}
+
+		private Assembly ResolveSiteAssembly(object sender, ResolveEventArgs args)
+		{
+			string file = Path.Combine(Path.Combine(Path.GetDirectoryName(_configPath), "bin"), new AssemblyName(args.Name).Name + ".dll");
+			return File.Exists(file) ? Assembly.LoadFrom(file) : null;
+		}
+
+		#endregion Configuration section region
+
 		public bool IsValidConfiguration {
 			get {return _configFileSettings != null && _configFileSettings.IsValid;}
 		}
@@ -285,6 +383,14 @@ namespace FenveNix.Components
 		{
 			if (!CanBeSaved)
 				throw new Exception( "Unable to save configuration because the web.config file for this site cannot be found" );
+
+			// The sections changed through System.Configuration are written first; the
+			// appSettings below then go into the file as it has become.
+			if (_configuration != null && (IsModified(_configuration.ConnectionStrings) || (_settings != null && IsModified((System.Configuration.ConfigurationElement)_configuration.GetSection("episerver")))))
+			{
+				_configuration.Save(System.Configuration.ConfigurationSaveMode.Modified);
+				_configFileSettings = new ConfigFileSettings( _configPath );
+			}
 
 			// This pattern has no anchor and ignores case, so any key containing "ep", "EPs" or
 			// similar anywhere is written. Other keys are skipped unless they were removed.
@@ -595,6 +701,10 @@ namespace FenveNix.Components
 					}
 				}
 			}
+
+			// A key that is no appSetting may be a property of the site's settings.
+			if (instance == NullInstance && !Exists( key ) && _configPath != null && GetSettingsValue( key ) != null)
+				return GetSettingsValue( key );
 
 			return ParseString( instance, key );
 		}

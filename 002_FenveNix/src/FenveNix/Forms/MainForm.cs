@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using ElektroPost.Win32.Metabase;
 using FenveNix.Components;
@@ -24,6 +26,7 @@ namespace FenveNix.Forms
 		private ToolStripMenuItem NewSiteMenuItem;
 		private ToolStripMenuItem UpgradeMenuItem;
 		private ToolStripMenuItem OfflinePackageMenuItem;
+		private ToolStripMenuItem SaveMenuItem;
 		#endregion
 
 		private ProgramOptions _options;
@@ -47,6 +50,7 @@ namespace FenveNix.Forms
 			this.NewSiteMenuItem = new ToolStripMenuItem();
 			this.UpgradeMenuItem = new ToolStripMenuItem();
 			this.OfflinePackageMenuItem = new ToolStripMenuItem();
+			this.SaveMenuItem = new ToolStripMenuItem();
 			this.SuspendLayout();
 
 			this.SiteTree.Name = "SiteTree";
@@ -73,7 +77,12 @@ namespace FenveNix.Forms
 			this.UpgradeMenuItem.Name = "UpgradeMenuItem";
 			this.UpgradeMenuItem.Text = "&Upgrade...";
 			this.UpgradeMenuItem.Click += new EventHandler(UpgradeMenuItem_Click);
+			this.SaveMenuItem.Name = "SaveMenuItem";
+			this.SaveMenuItem.Text = "&Save settings";
+			this.SaveMenuItem.ShortcutKeys = Keys.Control | Keys.S;
+			this.SaveMenuItem.Click += new EventHandler(SaveMenuItem_Click);
 			this.SiteMenu.DropDownItems.Add(this.RefreshMenuItem);
+			this.SiteMenu.DropDownItems.Add(this.SaveMenuItem);
 			this.SiteMenu.DropDownItems.Add(new ToolStripSeparator());
 			this.SiteMenu.DropDownItems.Add(this.NewSiteMenuItem);
 			this.OfflinePackageMenuItem.Name = "OfflinePackageMenuItem";
@@ -177,11 +186,100 @@ namespace FenveNix.Forms
 		}
 
 		/// <summary>
-		/// Shows the settings of a site, or nothing.
+		/// Shows the setting tabs of a site, or nothing: its appSettings by subject, its connection
+		/// strings, and one tab for each tab name its settings declare.
 		/// </summary>
 		private void ShowSite(SiteBase site)
 		{
-			ShowControl(null);
+			if (site == null || !site.IsValidConfiguration)
+			{
+				ShowControl(null);
+				return;
+			}
+			TabControl tabs = new TabControl();
+			tabs.Name = "SiteTabs";
+			tabs.Dock = DockStyle.Fill;
+			ShowControl(tabs);
+			AddTab(tabs, "Site and database", new SiteInfoDatabaseTab(), site);
+			AddTab(tabs, "Security", new SecurityTab(), site);
+			AddTab(tabs, "LDAP", new LDapTab(), site);
+			AddTab(tabs, "Extranet", new ExtranetSettingsTab(), site);
+			AddTab(tabs, "Connection strings", new ConnectionStringsTab(), site);
+			try
+			{
+				foreach (string tabName in SettingsTabNames(site.Config.Settings))
+					AddTab(tabs, tabName, new ConfigurationSectionTab(tabName), site);
+			}
+			catch (Exception ex)
+			{
+				AddLoadError(tabs, "Settings", ex);
+			}
+		}
+
+		private static void AddTab(TabControl tabs, string title, TabControlBase tab, SiteBase site)
+		{
+			TabPage page = new TabPage(title);
+			page.Name = title;
+			tabs.TabPages.Add(page);
+			tab.Dock = DockStyle.Fill;
+			page.Controls.Add(tab);
+			try
+			{
+				tab.LoadSite(site);
+			}
+			catch (Exception ex)
+			{
+				page.Controls.Clear();
+				LoadErrorControl error = new LoadErrorControl();
+				error.ExceptionMessage = ex;
+				page.Controls.Add(error);
+			}
+		}
+
+		private static void AddLoadError(TabControl tabs, string title, Exception ex)
+		{
+			TabPage page = new TabPage(title);
+			LoadErrorControl error = new LoadErrorControl();
+			error.ExceptionMessage = ex;
+			page.Controls.Add(error);
+			tabs.TabPages.Add(page);
+		}
+
+		/// <summary>
+		/// The tab names the ManagerTab attributes of the settings' properties give, in order.
+		/// </summary>
+		private static List<string> SettingsTabNames(object settings)
+		{
+			List<string> names = new List<string>();
+			if (settings == null)
+				return names;
+			foreach (PropertyInfo property in settings.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+				foreach (object attribute in property.GetCustomAttributes(false))
+					if (attribute.GetType().Name == "ManagerTabAttribute")
+					{
+						string name = attribute.GetType().GetProperty("Tab").GetValue(attribute, null).ToString();
+						if (!names.Contains(name))
+							names.Add(name);
+					}
+			return names;
+		}
+
+		/// <summary>
+		/// Writes the selected site's changed settings to its web.config.
+		/// </summary>
+		private void SaveMenuItem_Click(object sender, EventArgs e)
+		{
+			SiteBase site = SelectedSite;
+			if (site == null || site.Config == null)
+				return;
+			try
+			{
+				site.Config.Persist();
+			}
+			catch (Exception ex)
+			{
+				ApplicationInfo.ShowError(ex.Message);
+			}
 		}
 
 		private void ShowControl(Control control)

@@ -25,10 +25,10 @@ namespace FenveNix.Controls.InputControls
 
 			if(!string.IsNullOrEmpty(InputValue))
 			{
-				if (color == Color.Empty)
+				if (!color.IsKnownColor)
 				{
-					// Color.FromName returns a color with no ARGB value for an unknown name, which
-					// equals Color.Empty.
+					// Color.FromName returns a color that is no known color, with no ARGB value,
+					// for an unknown name.
 					throw new ArgumentException(string.Format("The color '{0}' is not valid.", InputValue ?? "(null)"));
 				}
 			}
