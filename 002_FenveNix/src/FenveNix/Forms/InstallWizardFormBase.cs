@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.IO;
+using System.IO.Compression;
 using System.Windows.Forms;
 using EPiServer.Install;
 using FenveNix.Components;
@@ -174,6 +175,11 @@ namespace FenveNix.Forms
 		public void Install(InstallProgress progress)
 		{
 			SetupConfiguration setup = _setupConfiguration;
+			if (setup.Action == SetupType.AddOrRemoveModule)
+			{
+				InstallModule(progress);
+				return;
+			}
 			InstallPackage package;
 			string packageDir = DownloadDir;
 			if (setup.IsOfflineInstallation)
@@ -208,6 +214,58 @@ namespace FenveNix.Forms
 			manager.Install(setup.SiteInstance, connection, setup.DestinationDir, setup.AdminPath, setup.EditPath, packageDir, package, isUpgrade);
 
 			_installResult = string.Format("{0} {1} was installed into {2}.\r\n{3}", package.InstallProduct.ProductName, package.InstallProduct.ProductVersion, setup.DestinationDir, summary);
+		}
+
+		/// <summary>
+		/// Unpacks the module package into DownloadDir and installs its files into the site, as
+		/// one transaction; a file the site has already is kept unless the setup overwrites
+		/// existing files. The Imports folder stays in DownloadDir, for the site's setup page.
+		/// </summary>
+		private void InstallModule(InstallProgress progress)
+		{
+			SetupConfiguration setup = _setupConfiguration;
+			using (ZipArchive archive = ZipFile.OpenRead(setup.ModuleFile.FullName))
+				foreach (ZipArchiveEntry entry in archive.Entries)
+				{
+					if (entry.Name.Length == 0)
+						continue;
+					string target = Path.Combine(DownloadDir, entry.FullName);
+					Directory.CreateDirectory(Path.GetDirectoryName(target));
+					entry.ExtractToFile(target, true);
+				}
+
+			ArrayList units = new ArrayList();
+			int kept = 0;
+			foreach (string file in Directory.GetFiles(DownloadDir, "*", SearchOption.AllDirectories))
+			{
+				string relative = file.Substring(DownloadDir.Length).TrimStart(Path.DirectorySeparatorChar);
+				if (relative.StartsWith("Imports" + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
+					continue;
+				if (File.Exists(Path.Combine(setup.DestinationDir, relative)) && !setup.OverwriteExistingFile)
+				{
+					kept++;
+					continue;
+				}
+				InstallUnit unit = new InstallUnit();
+				unit.LocalFile = relative.Replace(Path.DirectorySeparatorChar, '\\');
+				unit.Installer = InstallerType.File;
+				unit.Size = new FileInfo(file).Length;
+				unit.DownloadCrc32 = ElektroPost.Win32.Crc32.Compute(new FileInfo(file));
+				units.Add(unit);
+			}
+			InstallPackage package = new InstallPackage();
+			package.InstallUnits = (InstallUnit[])units.ToArray(typeof(InstallUnit));
+			package.InstallProduct = new Product();
+			package.InstallProduct.ProductName = setup.ModuleFile.Name;
+
+			InstallPackageManager manager = new InstallPackageManager();
+			progress.DownloadProgressVisible = false;
+			progress.PackageCount = units.Count;
+			manager.InstallingItem += delegate(object sender, MessageEventArgs e) { progress.AdvanceInstallStep(e.Message); };
+			if (units.Count > 0)
+				manager.Install(setup.SiteInstance, null, setup.DestinationDir, setup.AdminPath, setup.EditPath, DownloadDir, package, true);
+
+			_installResult = string.Format("{0} files of {1} were installed into {2}; {3} files the site had were kept.", units.Count, setup.ModuleFile.Name, setup.DestinationDir, kept);
 		}
 
 		private void InitializeComponent()

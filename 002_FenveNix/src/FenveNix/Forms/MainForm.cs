@@ -27,6 +27,7 @@ namespace FenveNix.Forms
 		private ToolStripMenuItem UpgradeMenuItem;
 		private ToolStripMenuItem OfflinePackageMenuItem;
 		private ToolStripMenuItem SaveMenuItem;
+		private ToolStripMenuItem InstallModuleMenuItem;
 		#endregion
 
 		private ProgramOptions _options;
@@ -51,6 +52,7 @@ namespace FenveNix.Forms
 			this.UpgradeMenuItem = new ToolStripMenuItem();
 			this.OfflinePackageMenuItem = new ToolStripMenuItem();
 			this.SaveMenuItem = new ToolStripMenuItem();
+			this.InstallModuleMenuItem = new ToolStripMenuItem();
 			this.SuspendLayout();
 
 			this.SiteTree.Name = "SiteTree";
@@ -89,7 +91,11 @@ namespace FenveNix.Forms
 			this.OfflinePackageMenuItem.Text = "Create &offline package...";
 			this.OfflinePackageMenuItem.Click += new EventHandler(OfflinePackageMenuItem_Click);
 			this.SiteMenu.DropDownItems.Add(this.UpgradeMenuItem);
+			this.InstallModuleMenuItem.Name = "InstallModuleMenuItem";
+			this.InstallModuleMenuItem.Text = "Install &module...";
+			this.InstallModuleMenuItem.Click += new EventHandler(InstallModuleMenuItem_Click);
 			this.SiteMenu.DropDownItems.Add(this.OfflinePackageMenuItem);
+			this.SiteMenu.DropDownItems.Add(this.InstallModuleMenuItem);
 			this.MainMenu.Name = "MainMenu";
 			this.MainMenu.Items.Add(this.SiteMenu);
 
@@ -355,6 +361,27 @@ namespace FenveNix.Forms
 		private void OfflinePackageMenuItem_Click(object sender, EventArgs e)
 		{
 			RunWizard(new OfflineInstallWizardForm(new InstallConfiguration(null, true, SetupType.InstallLeeLoo, UpdateServiceUrl, _options)));
+		}
+
+		/// <summary>
+		/// Opens the install-module wizard on the selected site.
+		/// </summary>
+		private void InstallModuleMenuItem_Click(object sender, EventArgs e)
+		{
+			SiteBase site = SelectedSite;
+			if (site == null)
+			{
+				ApplicationInfo.ShowMsg("Select the site to install the module into.");
+				return;
+			}
+			try
+			{
+				RunWizard(new InstallModuleWizardForm(new InstallModuleConfiguration(site, false, SetupType.AddOrRemoveModule, UpdateServiceUrl, _options)));
+			}
+			catch (Exception ex)
+			{
+				ApplicationInfo.ShowError("The site's settings do not tell how to install a module: " + ex.Message);
+			}
 		}
 
 		protected override void OnClosed(EventArgs e)
