@@ -17,14 +17,14 @@ namespace FenveNix.Tests
 	{
 		private readonly Timer _timer = new Timer();
 
-		public MessageBoxAnswerer(string button)
+		public MessageBoxAnswerer(params string[] buttons)
 		{
 			_timer.Interval = 50;
 			_timer.Tick += delegate
 			{
 				foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Text.StartsWith(ApplicationInfo.Title)).ToList())
 				{
-					Button answer = box.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == button);
+					Button answer = box.Controls.OfType<Button>().FirstOrDefault(b => buttons.Contains(b.Text.Replace("&", "")));
 					if (answer == null)
 						continue;
 					Captions.Add(box.Text);

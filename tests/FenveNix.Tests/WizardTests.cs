@@ -121,16 +121,16 @@ namespace FenveNix.Tests
 		}
 
 		/// <summary>
-		/// Site 1 with the files of a catalogue version in its folder.
+		/// A site with the files of a catalogue version in its folder: site 1, "Site", unless told.
 		/// </summary>
-		public static string InstallCatalogueSite(TempMetabase metabase, string version)
+		public static string InstallCatalogueSite(TempMetabase metabase, string version, int instance = 1, string name = "Site")
 		{
-			string folder = metabase.Folder.File("site");
+			string folder = metabase.Folder.File(instance == 1 ? "site" : name);
 			string catalogue = Path.Combine(Environment.GetEnvironmentVariable("UPDATE_SERVICE_ROOT"), "catalogue", version);
 			Directory.CreateDirectory(Path.Combine(folder, "bin"));
 			foreach (string file in new[] { "bin/EPiServer.dll", "web.config", "default.aspx" })
 				File.Copy(Path.Combine(catalogue, file), Path.Combine(folder, file));
-			metabase.Site(1, "Site", folder);
+			metabase.Site(instance, name, folder);
 			return folder;
 		}
 

@@ -1,11 +1,14 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Drawing;
 using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
 using ElektroPost.Win32.Metabase;
 using FenveNix.Components;
+using FenveNix.Components.SecurityChecking;
 using FenveNix.Controls;
 using FenveNix.Controls.Tabs;
 
@@ -28,6 +31,9 @@ namespace FenveNix.Forms
 		private ToolStripMenuItem OfflinePackageMenuItem;
 		private ToolStripMenuItem SaveMenuItem;
 		private ToolStripMenuItem InstallModuleMenuItem;
+		private ToolStripMenuItem ValidateMenuItem;
+		private ToolStripMenuItem SecurityCheckMenuItem;
+		private ToolStripMenuItem UninstallMenuItem;
 		#endregion
 
 		private ProgramOptions _options;
@@ -53,6 +59,9 @@ namespace FenveNix.Forms
 			this.OfflinePackageMenuItem = new ToolStripMenuItem();
 			this.SaveMenuItem = new ToolStripMenuItem();
 			this.InstallModuleMenuItem = new ToolStripMenuItem();
+			this.ValidateMenuItem = new ToolStripMenuItem();
+			this.SecurityCheckMenuItem = new ToolStripMenuItem();
+			this.UninstallMenuItem = new ToolStripMenuItem();
 			this.SuspendLayout();
 
 			this.SiteTree.Name = "SiteTree";
@@ -96,6 +105,19 @@ namespace FenveNix.Forms
 			this.InstallModuleMenuItem.Click += new EventHandler(InstallModuleMenuItem_Click);
 			this.SiteMenu.DropDownItems.Add(this.OfflinePackageMenuItem);
 			this.SiteMenu.DropDownItems.Add(this.InstallModuleMenuItem);
+			this.ValidateMenuItem.Name = "ValidateMenuItem";
+			this.ValidateMenuItem.Text = "&Validate site";
+			this.ValidateMenuItem.Click += new EventHandler(ValidateMenuItem_Click);
+			this.SecurityCheckMenuItem.Name = "SecurityCheckMenuItem";
+			this.SecurityCheckMenuItem.Text = "Security &check";
+			this.SecurityCheckMenuItem.Click += new EventHandler(SecurityCheckMenuItem_Click);
+			this.UninstallMenuItem.Name = "UninstallMenuItem";
+			this.UninstallMenuItem.Text = "Uninstall &site...";
+			this.UninstallMenuItem.Click += new EventHandler(UninstallMenuItem_Click);
+			this.SiteMenu.DropDownItems.Add(new ToolStripSeparator());
+			this.SiteMenu.DropDownItems.Add(this.ValidateMenuItem);
+			this.SiteMenu.DropDownItems.Add(this.SecurityCheckMenuItem);
+			this.SiteMenu.DropDownItems.Add(this.UninstallMenuItem);
 			this.MainMenu.Name = "MainMenu";
 			this.MainMenu.Items.Add(this.SiteMenu);
 
@@ -382,6 +404,102 @@ namespace FenveNix.Forms
 			{
 				ApplicationInfo.ShowError("The site's settings do not tell how to install a module: " + ex.Message);
 			}
+		}
+
+		/// <summary>
+		/// Validates the selected site, repairing what the user agrees to, and tells what it found.
+		/// </summary>
+		private void ValidateMenuItem_Click(object sender, EventArgs e)
+		{
+			SiteBase site = SelectedSite;
+			if (site == null)
+			{
+				ApplicationInfo.ShowMsg("Select the site to validate.");
+				return;
+			}
+			try
+			{
+				ArrayList messages = new SiteValidation(site).Validate(true, false);
+				ApplicationInfo.ShowMsg(messages.Count == 0 ? "No problems were found in site \"" + site.Name + "\"." : string.Join("\n", (string[])messages.ToArray(typeof(string))));
+			}
+			catch (Exception ex)
+			{
+				ApplicationInfo.ShowError(ex.Message);
+			}
+		}
+
+		/// <summary>
+		/// Runs the security checks on the selected site, or on every site when none is selected,
+		/// and shows their passed and failed details.
+		/// </summary>
+		private void SecurityCheckMenuItem_Click(object sender, EventArgs e)
+		{
+			SiteBaseCollection sites = new SiteBaseCollection();
+			if (SelectedSite != null)
+				sites.Add(SelectedSite);
+			else
+				foreach (TreeNode node in SiteTree.Nodes)
+					AddSites(node, sites);
+			TextBox results = new TextBox();
+			results.Name = "SecurityResults";
+			results.Multiline = true;
+			results.ReadOnly = true;
+			results.ScrollBars = ScrollBars.Both;
+			results.Dock = DockStyle.Fill;
+			try
+			{
+				SecurityCheckResultsCollection checks = SecurityCheckCollection.CreatePredefinedChecks().RunChecks(sites);
+				StringBuilder text = new StringBuilder();
+				text.AppendFormat("Security check of {0} site(s): {1} passed, {2} failed.\r\n\r\nFailed:\r\n", checks.Sites.Count, checks.PassedSites.Count, checks.FailedSites.Count);
+				foreach (string detail in checks.FailedDetails())
+					text.Append(detail).Append("\r\n");
+				text.Append("\r\nPassed:\r\n");
+				foreach (string detail in checks.PassedDetails())
+					text.Append(detail).Append("\r\n");
+				results.Text = text.ToString();
+			}
+			catch (Exception ex)
+			{
+				results.Text = ex.Message;
+			}
+			ShowControl(results);
+		}
+
+		private static void AddSites(TreeNode node, SiteBaseCollection sites)
+		{
+			if (node.Tag is SiteBase)
+				sites.Add((SiteBase)node.Tag);
+			foreach (TreeNode child in node.Nodes)
+				AddSites(child, sites);
+		}
+
+		/// <summary>
+		/// Asks, then removes the selected site: its database, its folder and its IIS entry.
+		/// </summary>
+		private void UninstallMenuItem_Click(object sender, EventArgs e)
+		{
+			SiteBase site = SelectedSite;
+			if (site == null)
+			{
+				ApplicationInfo.ShowMsg("Select the site to uninstall.");
+				return;
+			}
+			if (ApplicationInfo.ShowYesNoWarning("Uninstall the site \"" + site.Name + "\"? Its database, its folder " + site.Path + " and its IIS entry are removed.") != DialogResult.Yes)
+				return;
+			if (!site.IsValidConfiguration)
+				site.LoadConfiguration();
+			SiteUninstaller uninstaller = new SiteUninstaller();
+			try
+			{
+				uninstaller.DeleteDB(site);
+			}
+			catch (Exception ex)
+			{
+				ApplicationInfo.ShowError("Error when deleting the database of site \"" + site.Name + "\": " + ex.Message);
+			}
+			uninstaller.DeleteDir(site);
+			uninstaller.DeleteWeb(site);
+			LoadSites();
 		}
 
 		protected override void OnClosed(EventArgs e)
