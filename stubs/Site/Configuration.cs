@@ -32,6 +32,24 @@ namespace EPiServer.Configuration
 		{
 			get { return (SiteElementCollection)base["sites"]; }
 		}
+
+		[ConfigurationProperty("virtualPath")]
+		public VirtualPathElement VirtualPath
+		{
+			get { return (VirtualPathElement)base["virtualPath"]; }
+		}
+	}
+
+	/// <summary>
+	/// The virtual path providers of the site: file systems such as the versioning one.
+	/// </summary>
+	public class VirtualPathElement : ConfigurationElement
+	{
+		[ConfigurationProperty("providers")]
+		public ProviderSettingsCollection Providers
+		{
+			get { return (ProviderSettingsCollection)base["providers"]; }
+		}
 	}
 
 	public class SiteElementCollection : ConfigurationElementCollection

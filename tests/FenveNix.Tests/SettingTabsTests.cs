@@ -98,7 +98,7 @@ namespace FenveNix.Tests
 				window.Input("Cache", "PageCacheSlidingExpiration").InputValue = "01:30:00";
 				window.Save();
 
-				Assert.Equal("01:30:00", window.Config("//siteSettings/@pageCacheSlidingExpiration"));
+				Assert.Equal("01:30:00", window.Config("//*[local-name()='siteSettings']/@pageCacheSlidingExpiration"));
 				Assert.Equal("Site", window.Config("/configuration/appSettings/add[@key='EPsSiteName']/@value"));
 			}
 		}
@@ -130,7 +130,7 @@ namespace FenveNix.Tests
 				}
 				window.Save();
 
-				XmlNode settings = window.Node("//siteSettings");
+				XmlNode settings = window.Node("//*[local-name()='siteSettings']");
 				Assert.Equal(new[] { "siteUrl", "uiUrl", "siteDisplayName" }, settings.Attributes.Cast<XmlAttribute>().Select(a => a.Name).ToArray());
 				Assert.Equal("http://localhost/ui/", settings.Attributes["uiUrl"].Value);
 			}

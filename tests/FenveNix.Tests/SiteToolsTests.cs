@@ -62,7 +62,7 @@ namespace FenveNix.Tests
 				EditConfig(secured, "//appSettings/add[@key='EPnAdminHttpPort']/@value", "8081");
 				EditConfig(secured, "//appSettings/add[@key='EPnEditHttpPort']/@value", "8082");
 				string working = Environment.CurrentDirectory;
-				Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+				Environment.CurrentDirectory = Path.GetDirectoryName(typeof(SiteToolsTests).Assembly.Location);
 				try
 				{
 					using (MainForm form = new MainForm())

@@ -2,16 +2,16 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
+using System.Configuration;
 using System.Threading;
 using Xunit;
 
 namespace FenveNix.Tests
 {
 	/// <summary>
-	/// Runs the update service stand-in (stubs/UpdateService/start) on a free port of 127.0.0.1
-	/// for the tests of the collection, over the web root that tests/run builds
-	/// (UPDATE_SERVICE_ROOT).
+	/// Runs the update service stand-in (stubs/UpdateService/start) for the tests of the
+	/// collection, at the address the program's settings give, over the web root that tests/run
+	/// builds (UPDATE_SERVICE_ROOT).
 	/// </summary>
 	public sealed class UpdateServiceFixture : IDisposable
 	{
@@ -19,10 +19,7 @@ namespace FenveNix.Tests
 
 		public UpdateServiceFixture()
 		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
+			int port = new Uri(ConfigurationManager.AppSettings["UpdateServiceUrl"]).Port;
 			string root = Environment.GetEnvironmentVariable("UPDATE_SERVICE_ROOT");
 			string script = Path.Combine(Path.GetDirectoryName(root), "start");
 			ProcessStartInfo info = new ProcessStartInfo("bash", "\"" + script + "\" " + port + " \"" + root + "\"");

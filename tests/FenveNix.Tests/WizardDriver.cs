@@ -11,7 +11,7 @@ namespace FenveNix.Tests
 {
 	/// <summary>
 	/// Answers the message boxes shown while it lives: each box is found by its caption and the
-	/// button of the given text is clicked; the captions are kept.
+	/// first of the given buttons it has is clicked; the captions are kept.
 	/// </summary>
 	public sealed class MessageBoxAnswerer : IDisposable
 	{
@@ -24,10 +24,11 @@ namespace FenveNix.Tests
 			{
 				foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Text.StartsWith(ApplicationInfo.Title)).ToList())
 				{
-					Button answer = box.Controls.OfType<Button>().FirstOrDefault(b => buttons.Contains(b.Text.Replace("&", "")));
+					Button answer = buttons.Select(text => box.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == text)).FirstOrDefault(b => b != null);
 					if (answer == null)
 						continue;
 					Captions.Add(box.Text);
+					Buttons.Add(string.Join(",", box.Controls.OfType<Button>().Select(b => b.Text.Replace("&", "")).OrderBy(t => t)));
 					answer.PerformClick();
 				}
 			};
@@ -35,6 +36,11 @@ namespace FenveNix.Tests
 		}
 
 		public List<string> Captions = new List<string>();
+
+		/// <summary>
+		/// The buttons of each box answered, by text, in order and comma separated.
+		/// </summary>
+		public List<string> Buttons = new List<string>();
 
 		public void Dispose()
 		{

@@ -37,7 +37,7 @@ namespace FenveNix.Components
 			try
 			{
 				wc = new WebClient();
-				resultStream = wc.OpenRead("http://updates.example/LatestVersionsRSS");
+				resultStream = wc.OpenRead(System.Configuration.ConfigurationManager.AppSettings["ProgramUpdateFeedUrl"] ?? "http://updates.example/LatestVersionsRSS");
 				
 				XmlDocument xml = new XmlDocument();
 				xml.Load(resultStream);

@@ -34,6 +34,7 @@ namespace FenveNix.Forms
 		private ToolStripMenuItem ValidateMenuItem;
 		private ToolStripMenuItem SecurityCheckMenuItem;
 		private ToolStripMenuItem UninstallMenuItem;
+		private ToolStripMenuItem CheckForUpdateMenuItem;
 		#endregion
 
 		private ProgramOptions _options;
@@ -62,6 +63,7 @@ namespace FenveNix.Forms
 			this.ValidateMenuItem = new ToolStripMenuItem();
 			this.SecurityCheckMenuItem = new ToolStripMenuItem();
 			this.UninstallMenuItem = new ToolStripMenuItem();
+			this.CheckForUpdateMenuItem = new ToolStripMenuItem();
 			this.SuspendLayout();
 
 			this.SiteTree.Name = "SiteTree";
@@ -118,6 +120,11 @@ namespace FenveNix.Forms
 			this.SiteMenu.DropDownItems.Add(this.ValidateMenuItem);
 			this.SiteMenu.DropDownItems.Add(this.SecurityCheckMenuItem);
 			this.SiteMenu.DropDownItems.Add(this.UninstallMenuItem);
+			this.CheckForUpdateMenuItem.Name = "CheckForUpdateMenuItem";
+			this.CheckForUpdateMenuItem.Text = "Check for &update";
+			this.CheckForUpdateMenuItem.Click += new EventHandler(CheckForUpdateMenuItem_Click);
+			this.SiteMenu.DropDownItems.Add(new ToolStripSeparator());
+			this.SiteMenu.DropDownItems.Add(this.CheckForUpdateMenuItem);
 			this.MainMenu.Name = "MainMenu";
 			this.MainMenu.Items.Add(this.SiteMenu);
 
@@ -194,6 +201,11 @@ namespace FenveNix.Forms
 
 		private void SiteTree_AfterSelect(object sender, TreeViewEventArgs e)
 		{
+			if (e.Node.Tag is SiteServicesEntity)
+			{
+				ShowControl(new SiteServicesView((SiteBase)((SiteServicesEntity)e.Node.Tag).Parent));
+				return;
+			}
 			SiteBase site = e.Node.Tag as SiteBase;
 			if (site != null)
 			{
@@ -500,6 +512,14 @@ namespace FenveNix.Forms
 			uninstaller.DeleteDir(site);
 			uninstaller.DeleteWeb(site);
 			LoadSites();
+		}
+
+		/// <summary>
+		/// Tells whether a newer release of this program is out.
+		/// </summary>
+		private void CheckForUpdateMenuItem_Click(object sender, EventArgs e)
+		{
+			ProgramUpdate.CheckForUpdate();
 		}
 
 		protected override void OnClosed(EventArgs e)
