@@ -161,6 +161,17 @@ namespace FenveNix.Forms
 		}
 
 		/// <summary>
+		/// The selected site; when none is selected the user is told what to select, and null is
+		/// returned.
+		/// </summary>
+		private SiteBase SelectedSiteOrTell(string message)
+		{
+			if (SelectedSite == null)
+				ApplicationInfo.ShowMsg(message);
+			return SelectedSite;
+		}
+
+		/// <summary>
 		/// Fills the tree: a node for each web site and virtual directory of the metabase, with
 		/// the nodes of the entities they hold below them.
 		/// </summary>
@@ -216,9 +227,7 @@ namespace FenveNix.Forms
 				catch (Exception ex)
 				{
 					site.LoadConfiguration();
-					LoadErrorControl error = new LoadErrorControl();
-					error.ExceptionMessage = ex;
-					ShowControl(error);
+					ShowControl(LoadError(ex));
 					return;
 				}
 			}
@@ -252,7 +261,9 @@ namespace FenveNix.Forms
 			}
 			catch (Exception ex)
 			{
-				AddLoadError(tabs, "Settings", ex);
+				TabPage page = new TabPage("Settings");
+				page.Controls.Add(LoadError(ex));
+				tabs.TabPages.Add(page);
 			}
 		}
 
@@ -270,19 +281,15 @@ namespace FenveNix.Forms
 			catch (Exception ex)
 			{
 				page.Controls.Clear();
-				LoadErrorControl error = new LoadErrorControl();
-				error.ExceptionMessage = ex;
-				page.Controls.Add(error);
+				page.Controls.Add(LoadError(ex));
 			}
 		}
 
-		private static void AddLoadError(TabControl tabs, string title, Exception ex)
+		private static LoadErrorControl LoadError(Exception ex)
 		{
-			TabPage page = new TabPage(title);
 			LoadErrorControl error = new LoadErrorControl();
 			error.ExceptionMessage = ex;
-			page.Controls.Add(error);
-			tabs.TabPages.Add(page);
+			return error;
 		}
 
 		/// <summary>
@@ -366,12 +373,9 @@ namespace FenveNix.Forms
 		/// </summary>
 		private void UpgradeMenuItem_Click(object sender, EventArgs e)
 		{
-			SiteBase site = SelectedSite;
+			SiteBase site = SelectedSiteOrTell("Select the site to upgrade.");
 			if (site == null)
-			{
-				ApplicationInfo.ShowMsg("Select the site to upgrade.");
 				return;
-			}
 			if (!site.IsValidConfiguration)
 				site.LoadConfiguration();
 			SetupType action = site.IsEPiServer3Site ? SetupType.Upgrade : SetupType.UpgradeLeeLoo;
@@ -402,12 +406,9 @@ namespace FenveNix.Forms
 		/// </summary>
 		private void InstallModuleMenuItem_Click(object sender, EventArgs e)
 		{
-			SiteBase site = SelectedSite;
+			SiteBase site = SelectedSiteOrTell("Select the site to install the module into.");
 			if (site == null)
-			{
-				ApplicationInfo.ShowMsg("Select the site to install the module into.");
 				return;
-			}
 			try
 			{
 				RunWizard(new InstallModuleWizardForm(new InstallModuleConfiguration(site, false, SetupType.AddOrRemoveModule, UpdateServiceUrl, _options)));
@@ -423,12 +424,9 @@ namespace FenveNix.Forms
 		/// </summary>
 		private void ValidateMenuItem_Click(object sender, EventArgs e)
 		{
-			SiteBase site = SelectedSite;
+			SiteBase site = SelectedSiteOrTell("Select the site to validate.");
 			if (site == null)
-			{
-				ApplicationInfo.ShowMsg("Select the site to validate.");
 				return;
-			}
 			try
 			{
 				ArrayList messages = new SiteValidation(site).Validate(true, false);
@@ -490,12 +488,9 @@ namespace FenveNix.Forms
 		/// </summary>
 		private void UninstallMenuItem_Click(object sender, EventArgs e)
 		{
-			SiteBase site = SelectedSite;
+			SiteBase site = SelectedSiteOrTell("Select the site to uninstall.");
 			if (site == null)
-			{
-				ApplicationInfo.ShowMsg("Select the site to uninstall.");
 				return;
-			}
 			if (ApplicationInfo.ShowYesNoWarning("Uninstall the site \"" + site.Name + "\"? Its database, its folder " + site.Path + " and its IIS entry are removed.") != DialogResult.Yes)
 				return;
 			if (!site.IsValidConfiguration)
