@@ -155,11 +155,4 @@ namespace System.Configuration.Install
 
 		public IDictionary SavedState { get; private set; }
 	}
-
-	public class InstallException : SystemException
-	{
-		public InstallException(string message) : base(message) { }
-
-		public InstallException(string message, Exception innerException) : base(message, innerException) { }
-	}
 }

@@ -170,8 +170,6 @@ namespace ElektroPost.Win32.Security
 			get { return _dacl; }
 		}
 
-		public bool IsProtected { get; private set; }
-
 		public static string AclFile
 		{
 			get
@@ -190,7 +188,6 @@ namespace ElektroPost.Win32.Security
 			XmlElement node = Find(Load(), path);
 			if (node != null)
 			{
-				descriptor.IsProtected = node.GetAttribute("protected") == "true";
 				foreach (XmlElement ace in node.SelectNodes("ace"))
 					descriptor._dacl.AddAce(new AceAccessAllowed(new Sid(ace.GetAttribute("sid"), true),
 						(AccessType)Enum.Parse(typeof(AccessType), ace.GetAttribute("access")),
