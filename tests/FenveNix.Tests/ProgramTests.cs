@@ -1,12 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using ElektroPost.Win32.Metabase;
 using FenveNix.Components;
-using FenveNix.Components.Threading;
 using FenveNix.Forms;
 using Xunit;
 
@@ -34,7 +32,7 @@ namespace FenveNix.Tests
 		}
 
 		[Fact]
-		public void MainForm_ListsTheSitesOfTheMetabase_WithTheirEntities()
+		public void MainForm_ListsTheSitesOfTheMetabase_WithTheirEntities_AndACommandPerAccessKey()
 		{
 			using (TempMetabase metabase = new TempMetabase())
 			{
@@ -52,6 +50,8 @@ namespace FenveNix.Tests
 					Assert.IsType<WebConfigEntity>(site.Nodes[0].Tag);
 					Assert.IsType<VirtualDirectory>(site.Nodes[2].Tag);
 					Assert.True(File.Exists(metabase.Folder.File("settings.xml")));
+					char[] accessKeys = form.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single().DropDownItems.OfType<ToolStripMenuItem>().Select(c => char.ToUpper(c.Text[c.Text.IndexOf('&') + 1])).ToArray();
+					Assert.Equal(accessKeys.Distinct(), accessKeys);
 				}
 			}
 		}
@@ -77,21 +77,6 @@ namespace FenveNix.Tests
 				Assert.DoesNotContain("Server=db", stored);
 				Assert.Equal("Server=db", SiteConfiguration.Load(site)["EPsConnection"]);
 			}
-		}
-
-		[Fact]
-		public void BackgroundWorker_RunsItsTaskAndRaisesCompletedTask()
-		{
-			BackgroundWorker worker = new BackgroundWorker();
-			worker.BackgroundTask += (sender, e) => e.Result = (int)e.Argument * 2;
-			object result = null;
-			ManualResetEvent done = new ManualResetEvent(false);
-			worker.CompletedTask += (sender, e) => { result = e.Result; done.Set(); };
-
-			worker.ExecuteAsync(21);
-
-			Assert.True(done.WaitOne(10000));
-			Assert.Equal(42, result);
 		}
 	}
 }

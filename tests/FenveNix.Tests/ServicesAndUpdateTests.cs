@@ -75,18 +75,11 @@ namespace FenveNix.Tests
 		[Fact]
 		public void Indexing_AddsAnEntryPerVersioningProvider_AndDisablingRemovesThem()
 		{
-			using (SiteWindow window = new SiteWindow())
+			using (SiteWindow window = new SiteWindow("<add name=\"Documents\" virtualName=\"Documents\" virtualPath=\"~/Documents/\" physicalPath=\"C:\\VPP\\Documents\" type=\"EPiServer.Web.Hosting.VirtualPathVersioningProvider,EPiServer\" />"
+				+ "<add name=\"Globals\" virtualName=\"Globals\" virtualPath=\"~/Globals/\" physicalPath=\"C:\\VPP\\Globals\" type=\"EPiServer.Web.Hosting.VirtualPathVersioningProvider,EPiServer\" />"
+				+ "<add name=\"Pages\" virtualName=\"Pages\" virtualPath=\"~/Pages/\" physicalPath=\"C:\\VPP\\Pages\" type=\"EPiServer.Web.Hosting.VirtualPathNativeProvider,EPiServer\" />"))
 			using (MessageBoxAnswerer boxes = new MessageBoxAnswerer("No"))
 			{
-				XmlDocument config = new XmlDocument();
-				config.Load(Path.Combine(window.Folder, "web.config"));
-				XmlNamespaceManager ns = new XmlNamespaceManager(config.NameTable);
-				ns.AddNamespace("epi", "http://EPiServer.Configuration.EPiServerSection");
-				XmlNode providers = config.SelectSingleNode("//epi:virtualPath/epi:providers", ns);
-				providers.InnerXml = "<add name=\"Documents\" virtualName=\"Documents\" virtualPath=\"~/Documents/\" physicalPath=\"C:\\VPP\\Documents\" type=\"EPiServer.Web.Hosting.VirtualPathVersioningProvider,EPiServer\" />"
-					+ "<add name=\"Globals\" virtualName=\"Globals\" virtualPath=\"~/Globals/\" physicalPath=\"C:\\VPP\\Globals\" type=\"EPiServer.Web.Hosting.VirtualPathVersioningProvider,EPiServer\" />"
-					+ "<add name=\"Pages\" virtualName=\"Pages\" virtualPath=\"~/Pages/\" physicalPath=\"C:\\VPP\\Pages\" type=\"EPiServer.Web.Hosting.VirtualPathNativeProvider,EPiServer\" />";
-				config.Save(Path.Combine(window.Folder, "web.config"));
 				string name = IndexingService(window);
 				string indexing = window.Metabase.Folder.File("indexing/EPiServer.IndexingService.exe.config");
 				try

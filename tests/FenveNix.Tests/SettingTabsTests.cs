@@ -12,16 +12,19 @@ using static FenveNix.Tests.Wizards;
 namespace FenveNix.Tests
 {
 	/// <summary>
-	/// The main window on site 1, installed from the catalogue's 4.61 version of stubs/Site.
+	/// The main window on site 1, installed from the catalogue's 4.61 version of stubs/Site, with
+	/// the given virtual path providers in its web.config.
 	/// </summary>
 	public sealed class SiteWindow : IDisposable
 	{
 		private readonly WorkingFolder _working;
 
-		public SiteWindow()
+		public SiteWindow(string providers = "")
 		{
 			Metabase = new TempMetabase();
 			Folder = WizardTests.InstallCatalogueSite(Metabase, "4.61.0.0");
+			string config = Path.Combine(Folder, "web.config");
+			File.WriteAllText(config, File.ReadAllText(config).Replace("<providers />", "<providers>" + providers + "</providers>"));
 			_working = new WorkingFolder(Metabase.Folder.Path);
 			Form = new MainForm();
 			Form.Show();
@@ -54,7 +57,9 @@ namespace FenveNix.Tests
 		{
 			XmlDocument config = new XmlDocument();
 			config.Load(Path.Combine(Folder, "web.config"));
-			return config.SelectSingleNode(xpath);
+			XmlNamespaceManager ns = new XmlNamespaceManager(config.NameTable);
+			ns.AddNamespace("epi", "http://EPiServer.Configuration.EPiServerSection");
+			return config.SelectSingleNode(xpath, ns);
 		}
 
 		public string Config(string xpath)
@@ -88,9 +93,9 @@ namespace FenveNix.Tests
 		}
 
 		[Fact]
-		public void ConfigurationSectionTab_ShowsItsTabsSettings_AndSavesOne()
+		public void ConfigurationSectionTab_ShowsItsTabsSettings_AndSavesOne_KeepingTheRestOfTheFile()
 		{
-			using (SiteWindow window = new SiteWindow())
+			using (SiteWindow window = new SiteWindow("<add name=\"Documents\" virtualPath=\"~/Documents/\" type=\"EPiServer.Web.Hosting.VirtualPathVersioningProvider,EPiServer\" />"))
 			{
 				Assert.Equal(new[] { "SiteUrl", "UIUrl", "SiteDisplayName" }, window.Tab("Site").Controls.OfType<ConfigInputControlBase>().Select(c => c.Key).ToArray());
 				Assert.Equal("12:00:00", window.Input("Cache", "PageCacheSlidingExpiration").InputValue);
@@ -98,8 +103,10 @@ namespace FenveNix.Tests
 				window.Input("Cache", "PageCacheSlidingExpiration").InputValue = "01:30:00";
 				window.Save();
 
-				Assert.Equal("01:30:00", window.Config("//*[local-name()='siteSettings']/@pageCacheSlidingExpiration"));
+				Assert.Equal("01:30:00", window.Config("/configuration/epi:episerver/epi:sites/epi:site/epi:siteSettings/@pageCacheSlidingExpiration"));
 				Assert.Equal("Site", window.Config("/configuration/appSettings/add[@key='EPsSiteName']/@value"));
+				Assert.Equal("~/Documents/", window.Config("/configuration/epi:episerver/epi:virtualPath/epi:providers/epi:add[@name='Documents']/@virtualPath"));
+				Assert.Contains("Database=EPiServer", window.Config("/configuration/connectionStrings/add[@name='EPiServerDB']/@connectionString"));
 			}
 		}
 

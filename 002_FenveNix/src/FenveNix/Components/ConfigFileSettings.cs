@@ -217,6 +217,20 @@ namespace FenveNix.Components
 			}
 		}
 
+		/// <summary>
+		/// Sets an attribute of the element that the XPath selects in this config file.
+		/// </summary>
+		public void SetAttribute(string xpath, string name, string val)
+		{
+			XmlElement element = (XmlElement)ConfigXmlDocument.SelectSingleNode(xpath);
+
+			if(element.GetAttribute(name) != val)
+			{
+				element.SetAttribute(name, val);
+				_isDirty = true;
+			}
+		}
+
 		public void DeleteSetting(int instance, string name)
 		{
 			XmlNode node = GetAppSettingNode(instance, name);

@@ -89,6 +89,7 @@ namespace FenveNix.Components
 		private SiteBase _siteBase;
 		private System.Configuration.Configuration _configuration;
 		private object _settings;
+		private string _settingsXPath;
 
 		static SiteConfiguration()
 		{
@@ -263,9 +264,16 @@ namespace FenveNix.Components
 						object section = Configuration.GetSection("episerver");
 						if (section == null)
 							return null;
+						int position = 0;
 						foreach (object siteElement in (IEnumerable)section.GetType().GetProperty("Sites").GetValue(section, null))
+						{
+							position++;
 							if (new SiteIdentification(_siteBase, siteElement).IsMatchingSiteElement)
+							{
 								_settings = siteElement.GetType().GetProperty("SiteSettings").GetValue(siteElement, null);
+								_settingsXPath = "/configuration/*[local-name()='episerver']/*[local-name()='sites']/*[" + position + "]/*[local-name()='siteSettings']";
+							}
+						}
 					}
 					finally
 					{
@@ -384,12 +392,17 @@ namespace FenveNix.Components
 			if (!CanBeSaved)
 				throw new Exception( "Unable to save configuration because the web.config file for this site cannot be found" );
 
-			// The sections changed through System.Configuration are written first; the
-			// appSettings below then go into the file as it has become.
-			if (_configuration != null && (IsModified(_configuration.ConnectionStrings) || (_settings != null && IsModified((System.Configuration.ConfigurationElement)_configuration.GetSection("episerver")))))
+			// The values changed through System.Configuration are written into the file
+			// directly, as the appSettings below are, so the rest of the file stays as it is.
+			if (_configuration != null)
 			{
-				_configuration.Save(System.Configuration.ConfigurationSaveMode.Modified);
-				_configFileSettings = new ConfigFileSettings( _configPath );
+				foreach (System.Configuration.ConnectionStringSettings connection in ConnectionStringCollection)
+					if (IsModified(connection))
+						_configFileSettings.SetAttribute("/configuration/connectionStrings/add[@name=\"" + connection.Name + "\"]", "connectionString", connection.ConnectionString);
+				if (_settings != null)
+					foreach (System.Configuration.PropertyInformation property in ((System.Configuration.ConfigurationElement)_settings).ElementInformation.Properties)
+						if (property.IsModified)
+							_configFileSettings.SetAttribute(_settingsXPath, property.Name, property.Converter.ConvertToInvariantString(property.Value));
 			}
 
 			// This pattern has no anchor and ignores case, so any key containing "ep", "EPs" or

@@ -114,14 +114,14 @@ namespace FenveNix.Forms
 			this.SecurityCheckMenuItem.Text = "Security &check";
 			this.SecurityCheckMenuItem.Click += new EventHandler(SecurityCheckMenuItem_Click);
 			this.UninstallMenuItem.Name = "UninstallMenuItem";
-			this.UninstallMenuItem.Text = "Uninstall &site...";
+			this.UninstallMenuItem.Text = "Un&install site...";
 			this.UninstallMenuItem.Click += new EventHandler(UninstallMenuItem_Click);
 			this.SiteMenu.DropDownItems.Add(new ToolStripSeparator());
 			this.SiteMenu.DropDownItems.Add(this.ValidateMenuItem);
 			this.SiteMenu.DropDownItems.Add(this.SecurityCheckMenuItem);
 			this.SiteMenu.DropDownItems.Add(this.UninstallMenuItem);
 			this.CheckForUpdateMenuItem.Name = "CheckForUpdateMenuItem";
-			this.CheckForUpdateMenuItem.Text = "Check for &update";
+			this.CheckForUpdateMenuItem.Text = "Check &for update";
 			this.CheckForUpdateMenuItem.Click += new EventHandler(CheckForUpdateMenuItem_Click);
 			this.SiteMenu.DropDownItems.Add(new ToolStripSeparator());
 			this.SiteMenu.DropDownItems.Add(this.CheckForUpdateMenuItem);
