@@ -107,9 +107,9 @@ internal class BindingRedirectInstaller : Installer
         xmlNode.Attributes.Append(xmlAttribute);
         xmlNode.Attributes.Append(xmlAttribute2);
         XmlNodeList xmlNodeList = parentNode.SelectNodes(StringDecoder.DecodeString("ᓖᓜᒣᓋᓒᓗᓍᓒᓗᓐᒻᓎᓍᓒᓛᓎᓌᓝ"), namespaceManager);
-        foreach (XmlNode xmlNode2 in xmlNodeList)
+        for (int i = xmlNodeList.Count - 1; i >= 0; i--)
         {
-            xmlNode2.ParentNode.RemoveChild(xmlNode2);
+            xmlNodeList[i].ParentNode.RemoveChild(xmlNodeList[i]);
         }
         parentNode.AppendChild(xmlNode);
     }
@@ -205,7 +205,7 @@ internal class BindingRedirectInstaller : Installer
         if (ConfigPath != null && ConfigPath != string.Empty)
         {
             // An assembly with no public key token gets no redirect; the skip is only logged.
-            if (SourceAssembly.GetPublicKeyToken() == null)
+            if (SourceAssembly.GetPublicKeyToken() == null || SourceAssembly.GetPublicKeyToken().Length == 0)
             {
                 base.Context.LogMessage(string.Format(StringDecoder.DecodeString("ᒼᓔᓒᓙᓙᓒᓗᓐᒉᓊᓜᓜᓎᓖᓋᓕᓢᒉᓛᓎᓍᓒᓛᓎᓌᓝᒉᓏᓘᓛᒉᓤᒙᓦᒉᓜᓒᓗᓌᓎᒉᓒᓝᒉᓑᓊᓜᒉᓗᓘᒉᓜᓝᓛᓘᓗᓐᒉᓗᓊᓖᓎ"), SourceAssembly.Name));
             }

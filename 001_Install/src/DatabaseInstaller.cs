@@ -103,8 +103,8 @@ internal class DatabaseInstaller : Installer, ISqlContext
 
     internal int ExecuteConfigQuery(string xpath)
     {
-        // Throws NullReferenceException if the xpath matches no node.
-        return RunScalarQuery(xpath, ConfigDocument.SelectSingleNode(xpath).InnerText);
+        XmlNode node = ConfigDocument.SelectSingleNode(xpath);
+        return RunScalarQuery(xpath, node == null ? null : node.InnerText);
     }
 
     internal int ExecuteNodeQuery(XmlNode node)

@@ -51,7 +51,8 @@ internal class FileDeployInstaller : Installer
         {
             // When the destination ends with one of these suffixes, a sibling path is formed by
             // dropping the suffix and adding its extension. If that file exists, it is moved aside
-            // in the same directory. Only the last rename is recorded for rollback.
+            // in the same directory, replacing a file left under that name by an earlier install.
+            // Only the last rename is recorded for rollback.
             if (!DestinationFilePath.EndsWith(text))
             {
                 continue;
@@ -62,6 +63,10 @@ internal class FileDeployInstaller : Installer
             {
                 string text3 = Path.GetDirectoryName(text2) + StringDecoder.DecodeString("ᓅᓛᓎᓖᓘᓟᓎᓍᓈ") + Path.GetFileName(text2);
                 base.Context.LogMessage(string.Format(StringDecoder.DecodeString("ᒻᓎᓗᓊᓖᓒᓗᓐᒉᓗᓘᓗᒖᓝᓎᓖᓙᓕᓊᓝᓎᒉᓏᓒᓕᓎᒉᒋᓤᒙᓦᒋ"), text2));
+                if (File.Exists(text3))
+                {
+                    File.Delete(text3);
+                }
                 File.Move(text2, text3);
                 RenamedFromPath = text2;
                 RenamedToPath = text3;

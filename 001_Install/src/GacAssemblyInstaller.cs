@@ -34,7 +34,7 @@ internal class GacAssemblyInstaller : System.Configuration.Install.AssemblyInsta
 		byte[] publicKeyToken = assemblyName.GetPublicKeyToken();
 		// Only files with a public key token and this extension are copied and registered; all
 		// others skip straight to the base install.
-		if (usingNet2 && publicKeyToken != null && AssemblyPath.ToLower().EndsWith(StringDecoder.DecodeString("ᒗᓍᓕᓕ")))
+		if (usingNet2 && publicKeyToken != null && publicKeyToken.Length > 0 && AssemblyPath.ToLower().EndsWith(StringDecoder.DecodeString("ᒗᓍᓕᓕ")))
 		{
 			string productFolder = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + StringDecoder.DecodeString("ᓅ") + ProductName;
 			if (!Directory.Exists(productFolder))

@@ -86,6 +86,8 @@ internal class ParameterConfigInstaller : Installer
                         if (childNode != null)
                             connectionNode.RemoveChild(childNode);
                         XmlAttribute attr = connectionNode.Attributes["mode"];
+                        if (attr == null)
+                            attr = connectionNode.Attributes.Append(xmlDoc.CreateAttribute("mode"));
                         attr.Value = "client";
                         saveFile = true;
                     }

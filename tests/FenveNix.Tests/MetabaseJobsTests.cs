@@ -78,13 +78,12 @@ namespace FenveNix.Tests
 							statusWhenCopied = new ServiceController("IndexService").Status.ToString();
 					};
 
-					// The binding redirect step that follows needs the runtime configuration file under
-					// its hidden name, which no site holds: the install is rolled back.
-					Assert.Throws<EPiServerInstallException>(() => manager.Install(1, null, site, "admin", "edit", temp.Path, Packages.Package(Packages.Unit(temp.Path, @"bin\IndexService.exe", InstallerType.Service)), false));
+					// The file has no strong name, so it gets no binding redirect.
+					manager.Install(1, null, site, "admin", "edit", temp.Path, Packages.Package(Packages.Unit(temp.Path, @"bin\IndexService.exe", InstallerType.Service)), false);
 
 					Assert.Equal("Stopped", statusWhenCopied);
 					Assert.Equal(ServiceControllerStatus.Running, new ServiceController("IndexService").Status);
-					Assert.False(File.Exists(Path.Combine(site, "bin/IndexService.exe")));
+					Assert.True(File.Exists(Path.Combine(site, "bin/IndexService.exe")));
 				}
 				finally
 				{

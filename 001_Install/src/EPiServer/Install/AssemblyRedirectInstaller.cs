@@ -58,7 +58,7 @@ namespace EPiServer.Install
 			// A null or empty config path makes this installer do nothing, and Rollback then has
 			// nothing to undo because _xmlSaved stays false.
 			if (_runtimeConfig != null && _runtimeConfig != string.Empty)
-				if (_sourceAss.GetPublicKeyToken() == null)
+				if (_sourceAss.GetPublicKeyToken() == null || _sourceAss.GetPublicKeyToken().Length == 0)
 					this.Context.LogMessage(string.Format("Skipping assembly redirect for {0} since it has no strong name", _sourceAss.Name));
 				else
 				{
@@ -165,8 +165,8 @@ namespace EPiServer.Install
 			// Any existing redirects under this dependentAssembly are dropped, so exactly one
 			// remains after the append.
 			XmlNodeList list = node.SelectNodes("ms:bindingRedirect", nsmgr);
-			foreach (XmlNode n in list)
-				n.ParentNode.RemoveChild(n);
+			for (int i = list.Count - 1; i >= 0; i--)
+				list[i].ParentNode.RemoveChild(list[i]);
 
 			node.AppendChild(newBind);
 		}

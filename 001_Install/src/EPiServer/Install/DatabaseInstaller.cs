@@ -90,7 +90,8 @@ namespace EPiServer.Install
 								if (sqlCommand.Connection.ServerVersion.StartsWith("07."))
 								{
                                     // Just log an ignorable I/O message, this is handled in the SQL scripts itself
-                                    string querytoLog = statement.Substring(0, statement.IndexOfAny(new char[] { '\n', '\r' }));
+                                    int lineEnd = statement.IndexOfAny(new char[] { '\n', '\r' });
+                                    string querytoLog = lineEnd < 0 ? statement : statement.Substring(0, lineEnd);
                                     Context.LogMessage("Ignoring error for " + querytoLog + ", assuming SQL Server 2000 specific code");
 								}
 								else
@@ -198,7 +199,8 @@ namespace EPiServer.Install
 
 		internal int ExecuteQueryFromNode(string nodeName)
 		{
-			return ExecuteQuery(nodeName, _xmlQuery.SelectSingleNode(nodeName).InnerText);
+			XmlNode node = _xmlQuery.SelectSingleNode(nodeName);
+			return ExecuteQuery(nodeName, node == null ? null : node.InnerText);
 		}
 
 		internal int ExecuteQueryFromNode(XmlNode node)

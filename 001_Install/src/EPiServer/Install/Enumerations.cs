@@ -52,13 +52,15 @@ namespace EPiServer.Install
 				// same path in the duplicate check.
 				while(path.EndsWith(@"\"))
 					path = path.Substring(0, path.Length-1);
+				bool isRead = paths.Contains(path);
 				paths.Add(path);
 				
 				try 
 				{
 					// A site whose settings cannot be decrypted is not fatal. Its path is
 					// appended, space-separated, to encryptionErrorSites.
-					AddSiteConfiguration(webServer.Instance, "LM/w3svc", webServer.RootPath, list);
+					if (!isRead)
+						AddSiteConfiguration(webServer.Instance, "LM/w3svc", webServer.RootPath, list);
 				}
 				catch (System.Security.Cryptography.CryptographicException)
 				{
@@ -290,7 +292,10 @@ namespace EPiServer.Install
 			{
 				if (r == null)
 					break;
+				RegistryKey parent = r;
 				r = r.OpenSubKey(value);
+				if (parent != Registry.LocalMachine)
+					parent.Close();
 			}
 			return r;
 		}
@@ -311,10 +316,13 @@ namespace EPiServer.Install
 					break;
 				// Only the last key in the path is opened writable. Intermediate keys stay
 				// read-only.
+				RegistryKey parent = r;
 				if (i == values.Length -1)
                     r = r.OpenSubKey(value, true);
 				else
 				    r = r.OpenSubKey(value);
+				if (parent != Registry.LocalMachine)
+					parent.Close();
 			}
 			return r;
 		}

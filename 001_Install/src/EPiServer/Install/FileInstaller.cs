@@ -36,7 +36,7 @@ namespace EPiServer.Install
 			base.Install (savedState);
 
 			// For "x_template.css" or "x_template.js", an existing "x.css" or "x.js" is renamed
-			// with the "removed_" prefix. File.Move throws if that name already exists.
+			// with the "removed_" prefix, replacing a file left under that name by an earlier install.
 			foreach (string extention in templateExtentions)
 			{
 				if (_destinationFile.EndsWith(extention))
@@ -48,6 +48,8 @@ namespace EPiServer.Install
 					{
 						string movedFileName = Path.GetDirectoryName(origFileName) + "\\" + moveFilePrefix + Path.GetFileName(origFileName);
 						Context.LogMessage(string.Format("Renaming non-template file \"{0}\"", origFileName));
+						if (File.Exists(movedFileName))
+							File.Delete(movedFileName);
 						File.Move(origFileName, movedFileName);
 
 						_movedFileOrg = origFileName;

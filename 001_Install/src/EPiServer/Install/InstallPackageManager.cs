@@ -469,6 +469,8 @@ namespace EPiServer.Install
             string[] parts = args.Name.Split(new char[] { ',' });
             string file = parts[0];
             strTempAssmbPath = AppRootDir + "\\" + "bin" + "\\" + file + ".dll";
+            if (!File.Exists(strTempAssmbPath))
+                return null;
             return System.Reflection.Assembly.LoadFile(strTempAssmbPath);
         }
 

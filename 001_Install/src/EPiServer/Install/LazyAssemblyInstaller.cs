@@ -24,7 +24,7 @@ namespace EPiServer.Install
 			// version 4.12 or later and the file is a strong-named .dll.
 			bool GacSupported = new System.Version(InstallPackageManager.CreateMasterProduct(System.IO.Path.GetDirectoryName(_fileName)).ProductVersion) >= new Version(4, 12, 0, 0);
 			System.Reflection.AssemblyName ass = System.Reflection.AssemblyName.GetAssemblyName(_fileName);
-			if (GacSupported && ass.GetPublicKeyToken() != null && _fileName.ToLower().EndsWith(".dll"))
+			if (GacSupported && ass.GetPublicKeyToken() != null && ass.GetPublicKeyToken().Length > 0 && _fileName.ToLower().EndsWith(".dll"))
 			{
 				// If assembly is a strongnamed .Net dll, copy assembly to bin folder and install it in GAC
 				string bindir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ProgramFiles) + "\\" + _productName;

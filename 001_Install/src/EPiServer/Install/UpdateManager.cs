@@ -17,7 +17,7 @@ namespace EPiServer.Install
 		/// <remarks/>
 		public UpdateManager()
 		{
-			this.Url	= "http://www.episerver.com/EPiServer50Rel2/util/ws/updatemanager.asmx";
+			this.Url	= "https://www.episerver.com/EPiServer50Rel2/util/ws/updatemanager.asmx";
 		}
         
 		/// <remarks/>

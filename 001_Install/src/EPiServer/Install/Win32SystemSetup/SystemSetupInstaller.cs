@@ -199,6 +199,8 @@ namespace EPiServer.Install.Win32SystemSetup
 								if(location.LocalName==StringDecoder.DecodeString("ᓛᓎᓖᓘᓟᓎ"))
 								{
 									root.Property[key].Remove(root.Property[key][i]);
+									// The next entry has moved into this index.
+									i--;
 									LogMessage(StringDecoder.DecodeString("ᒻᓎᓖᓘᓟᓒᓗᓐᒉᓟᓊᓕᓞᓎᒉᒋᓤᒙᓦᒋᒉᓏᓛᓘᓖᒉᒲᒲᒼᒉᓖᓎᓝᓊᓋᓊᓜᓎᒉᓌᓘᓕᓕᓎᓌᓝᓒᓘᓗᒉᒋᓤᒚᓦᒋ"),appl,key);
 								}
 								// Any prefix match counts as handled, so neither a set nor a
@@ -225,82 +227,88 @@ namespace EPiServer.Install.Win32SystemSetup
 			// is the destination folder itself.
 			folderPath=Path.Combine(DestinationDir,folderPath);
 			SecurityDescriptor sec=SecurityDescriptor.GetFileSecurity(folderPath);
-			Dacl dacl=sec.Dacl;
-			foreach(XmlNode node in mainNode.ChildNodes)
+			try
 			{
-				//ignore #whitespaces
-				if(node.NodeType!=XmlNodeType.Element)
-					continue;
-
-				Sid sid;
-				try
+				Dacl dacl=sec.Dacl;
+				foreach(XmlNode node in mainNode.ChildNodes)
 				{
-					sid=new Sid(node.Attributes[StringDecoder.DecodeString("ᓗᓊᓖᓎ")].Value);
-				}
-				catch
-				{
-					// An account or group name that cannot be resolved is logged and skipped
-					// rather than failing the install.
-					LogMessage(StringDecoder.DecodeString("ᒾᓜᓎᓛᒘᓐᓛᓘᓞᓙᒉᒋᓤᒙᓦᒋᒉᓠᓊᓜᒉᓗᓘᓝᒉᓏᓘᓞᓗᓍ"),node.Attributes[StringDecoder.DecodeString("ᓗᓊᓖᓎ")].Value);
-					continue;
-				}
-
-				AccessType accessType=AccessType.INVALID_PARAM;
-				bool bExists=false;
-				for(int i=0;i<dacl.AceCount;i++)
-				{
-					// Set and remove elements first drop every entry the account already has. An
-					// add element leaves existing rights alone and skips the account.
-					if(dacl.GetAce(i).Sid==sid)
-					{
-						if(node.LocalName!=StringDecoder.DecodeString("ᓊᓍᓍ"))
-							dacl.RemoveAces(sid);
-						bExists=true;
-						break;
-					}
-				}
-				if(bExists)
-				{
-					if(node.LocalName==StringDecoder.DecodeString("ᓊᓍᓍ"))
+					//ignore #whitespaces
+					if(node.NodeType!=XmlNodeType.Element)
 						continue;
+
+					Sid sid;
+					try
+					{
+						sid=new Sid(node.Attributes[StringDecoder.DecodeString("ᓗᓊᓖᓎ")].Value);
+					}
+					catch
+					{
+						// An account or group name that cannot be resolved is logged and skipped
+						// rather than failing the install.
+						LogMessage(StringDecoder.DecodeString("ᒾᓜᓎᓛᒘᓐᓛᓘᓞᓙᒉᒋᓤᒙᓦᒋᒉᓠᓊᓜᒉᓗᓘᓝᒉᓏᓘᓞᓗᓍ"),node.Attributes[StringDecoder.DecodeString("ᓗᓊᓖᓎ")].Value);
+						continue;
+					}
+
+					AccessType accessType=AccessType.INVALID_PARAM;
+					bool bExists=false;
+					for(int i=0;i<dacl.AceCount;i++)
+					{
+						// Set and remove elements first drop every entry the account already has. An
+						// add element leaves existing rights alone and skips the account.
+						if(dacl.GetAce(i).Sid==sid)
+						{
+							if(node.LocalName!=StringDecoder.DecodeString("ᓊᓍᓍ"))
+								dacl.RemoveAces(sid);
+							bExists=true;
+							break;
+						}
+					}
+					if(bExists)
+					{
+						if(node.LocalName==StringDecoder.DecodeString("ᓊᓍᓍ"))
+							continue;
+					}
+					if(node.LocalName==StringDecoder.DecodeString("ᓜᓎᓝ") || node.LocalName==StringDecoder.DecodeString("ᓊᓍᓍ"))
+					{
+						string security=node.Attributes[StringDecoder.DecodeString("ᓟᓊᓕᓞᓎ")].Value.ToLower();
+						if(security==StringDecoder.DecodeString("ᓛᓎᓊᓍ"))
+						{
+							accessType=AccessType.READ_ONLY;
+							LogMessage(StringDecoder.DecodeString("ᒼᓎᓝᓝᓒᓗᓐᒉᒷᒽᒯᒼᒉᓊᓌᓌᓎᓜᓜᒉᓛᓒᓐᓑᓝᓜᒉᒻᓎᓊᓍᒉᓏᓘᓛᒉᒋᓤᒙᓦᒋ"),node.Attributes[StringDecoder.DecodeString("ᓗᓊᓖᓎ")].Value);
+						}
+						else if(security==StringDecoder.DecodeString("ᓠᓛᓒᓝᓎ"))
+						{
+							accessType=AccessType.READ_WRITE;
+							LogMessage(StringDecoder.DecodeString("ᒼᓎᓝᓝᓒᓗᓐᒉᒷᒽᒯᒼᒉᓊᓌᓌᓎᓜᓜᒉᓛᓒᓐᓑᓝᓜᒉᓀᓛᓒᓝᓎᒉᓏᓘᓛᒉᒋᓤᒙᓦᒋ"),node.Attributes[StringDecoder.DecodeString("ᓗᓊᓖᓎ")].Value);
+						}
+						else if(security==StringDecoder.DecodeString("ᓌᓑᓊᓗᓐᓎ"))
+						{
+							accessType=AccessType.READ_UPDATE_WRITE;
+							LogMessage(StringDecoder.DecodeString("ᒼᓎᓝᓝᓒᓗᓐᒉᒷᒽᒯᒼᒉᓊᓌᓌᓎᓜᓜᒉᓛᓒᓐᓑᓝᓜᒉᒬᓑᓊᓗᓐᓎᒉᓏᓘᓛᒉᒋᓤᒙᓦᒋ"),node.Attributes[StringDecoder.DecodeString("ᓗᓊᓖᓎ")].Value);
+						}
+						else if(security==StringDecoder.DecodeString("ᓊᓕᓕ"))
+						{
+							accessType=AccessType.FULL_ACCESS;
+							LogMessage(StringDecoder.DecodeString("ᒼᓎᓝᓝᓒᓗᓐᒉᒷᒽᒯᒼᒉᓊᓌᓌᓎᓜᓜᒉᓛᓒᓐᓑᓝᓜᒉᒪᓕᓕᒉᓏᓘᓛᒉᒋᓤᒙᓦᒋ"),node.Attributes[StringDecoder.DecodeString("ᓗᓊᓖᓎ")].Value);
+						}
+						else
+							throw new Exception(StringDecoder.DecodeString("ᒾᓗᓔᓗᓘᓠᓗᒉᓊᓌᓌᓎᓜᓜᒉ")+node.Attributes[StringDecoder.DecodeString("ᓊᓌᓌᓎᓜᓜ")].Value);
+						// Inheritance flags pass the right to files and subfolders created below this
+						// folder.
+						AceAccessAllowed access=new AceAccessAllowed(sid,accessType,AceFlags.ObjectInherit | AceFlags.ContainerInherit);
+						dacl.AddAce(access);
+					}
+					sec.SetDacl(dacl);
+					// The protected flag stops rights being inherited from the parent folder. The DACL
+					// is written once per element, so earlier changes persist even if a later element
+					// throws.
+					sec.SetNamedSecurityInfo(folderPath, SE_OBJECT_TYPE.FILE, SECURITY_INFORMATION.PROTECTED_DACL_SECURITY_INFORMATION | SECURITY_INFORMATION.DACL_SECURITY_INFORMATION);
 				}
-				if(node.LocalName==StringDecoder.DecodeString("ᓜᓎᓝ") || node.LocalName==StringDecoder.DecodeString("ᓊᓍᓍ"))
-				{
-					string security=node.Attributes[StringDecoder.DecodeString("ᓟᓊᓕᓞᓎ")].Value.ToLower();
-					if(security==StringDecoder.DecodeString("ᓛᓎᓊᓍ"))
-					{
-						accessType=AccessType.READ_ONLY;
-						LogMessage(StringDecoder.DecodeString("ᒼᓎᓝᓝᓒᓗᓐᒉᒷᒽᒯᒼᒉᓊᓌᓌᓎᓜᓜᒉᓛᓒᓐᓑᓝᓜᒉᒻᓎᓊᓍᒉᓏᓘᓛᒉᒋᓤᒙᓦᒋ"),node.Attributes[StringDecoder.DecodeString("ᓗᓊᓖᓎ")].Value);
-					}
-					else if(security==StringDecoder.DecodeString("ᓠᓛᓒᓝᓎ"))
-					{
-						accessType=AccessType.READ_WRITE;
-						LogMessage(StringDecoder.DecodeString("ᒼᓎᓝᓝᓒᓗᓐᒉᒷᒽᒯᒼᒉᓊᓌᓌᓎᓜᓜᒉᓛᓒᓐᓑᓝᓜᒉᓀᓛᓒᓝᓎᒉᓏᓘᓛᒉᒋᓤᒙᓦᒋ"),node.Attributes[StringDecoder.DecodeString("ᓗᓊᓖᓎ")].Value);
-					}
-					else if(security==StringDecoder.DecodeString("ᓌᓑᓊᓗᓐᓎ"))
-					{
-						accessType=AccessType.READ_UPDATE_WRITE;
-						LogMessage(StringDecoder.DecodeString("ᒼᓎᓝᓝᓒᓗᓐᒉᒷᒽᒯᒼᒉᓊᓌᓌᓎᓜᓜᒉᓛᓒᓐᓑᓝᓜᒉᒬᓑᓊᓗᓐᓎᒉᓏᓘᓛᒉᒋᓤᒙᓦᒋ"),node.Attributes[StringDecoder.DecodeString("ᓗᓊᓖᓎ")].Value);
-					}
-					else if(security==StringDecoder.DecodeString("ᓊᓕᓕ"))
-					{
-						accessType=AccessType.FULL_ACCESS;
-						LogMessage(StringDecoder.DecodeString("ᒼᓎᓝᓝᓒᓗᓐᒉᒷᒽᒯᒼᒉᓊᓌᓌᓎᓜᓜᒉᓛᓒᓐᓑᓝᓜᒉᒪᓕᓕᒉᓏᓘᓛᒉᒋᓤᒙᓦᒋ"),node.Attributes[StringDecoder.DecodeString("ᓗᓊᓖᓎ")].Value);
-					}
-					else
-						throw new Exception(StringDecoder.DecodeString("ᒾᓗᓔᓗᓘᓠᓗᒉᓊᓌᓌᓎᓜᓜᒉ")+node.Attributes[StringDecoder.DecodeString("ᓊᓌᓌᓎᓜᓜ")].Value);
-					// Inheritance flags pass the right to files and subfolders created below this
-					// folder.
-					AceAccessAllowed access=new AceAccessAllowed(sid,accessType,AceFlags.ObjectInherit | AceFlags.ContainerInherit);
-					dacl.AddAce(access);
-				}
-				sec.SetDacl(dacl);
-				// The protected flag stops rights being inherited from the parent folder. The DACL
-				// is written once per element, so earlier changes persist even if a later element
-				// throws.
-				sec.SetNamedSecurityInfo(folderPath, SE_OBJECT_TYPE.FILE, SECURITY_INFORMATION.PROTECTED_DACL_SECURITY_INFORMATION | SECURITY_INFORMATION.DACL_SECURITY_INFORMATION);
 			}
-			sec.Dispose();
+			finally
+			{
+				sec.Dispose();
+			}
 		}
 		/// <summary>
 		/// Merges the element's children into the configuration file under DestinationDir and
