@@ -1,5 +1,8 @@
+using System.Collections;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using EPiServer.Install;
 using FenveNix.Components;
@@ -48,6 +51,10 @@ namespace FenveNix.Tests
 					Assert.Equal(version, FileVersionInfo.GetVersionInfo(packages.File(version + "/bin/EPiServer.dll")).FileVersion);
 				}
 				Assert.False(Directory.Exists(packages.File("4.0.0.18")));
+
+				using (FileStream other = File.Create(packages.File("other.dat")))
+					new BinaryFormatter().Serialize(other, new ArrayList());
+				Assert.Throws<SerializationException>(() => BinarySerializer.DeserializePackage(packages.File("other.dat")));
 			}
 		}
 

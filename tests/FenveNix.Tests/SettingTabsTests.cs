@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
+using FenveNix.Components;
 using FenveNix.Controls.InputControls;
 using FenveNix.Controls.Tabs;
 using FenveNix.Forms;
@@ -107,6 +108,16 @@ namespace FenveNix.Tests
 				Assert.Equal("Site", window.Config("/configuration/appSettings/add[@key='EPsSiteName']/@value"));
 				Assert.Equal("~/Documents/", window.Config("/configuration/epi:episerver/epi:virtualPath/epi:providers/epi:add[@name='Documents']/@virtualPath"));
 				Assert.Contains("Database=EPiServer", window.Config("/configuration/connectionStrings/add[@name='EPiServerDB']/@connectionString"));
+
+				// A site bound with no host header serves every host its settings name.
+				string config = Path.Combine(window.Folder, "web.config");
+				File.WriteAllText(config, File.ReadAllText(config).Replace("<add name=\"*\" />", "<add name=\"www.example.com\" />"));
+				System.DirectoryServices.DirectoryEntry server = new System.DirectoryServices.DirectoryEntry("IIS://localhost/W3SVC/1");
+				server.Properties["ServerBindings"].Value = ":80:";
+				server.CommitChanges();
+				WebSite site = new WebSite(new ElektroPost.Win32.Metabase.IIsWebServer(1));
+				site.LoadConfiguration();
+				Assert.NotNull(site.Config.Settings);
 			}
 		}
 

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Xml;
 using ElektroPost.Win32.Metabase;
 using FenveNix.Components;
+using FenveNix.Components.SecurityChecking.SecurityChecks;
 using FenveNix.Forms;
 using Xunit;
 using static FenveNix.Tests.Wizards;
@@ -76,6 +77,13 @@ namespace FenveNix.Tests
 						Assert.DoesNotContain("Secured: Debugging is enabled", results);
 						Assert.Contains("Secured: Edit directory has been relocated to \"secret/edit/\"", results);
 					}
+
+					WebSite site = new WebSite(new IIsWebServer(3));
+					site.LoadConfiguration();
+					site.IsAdminRelocated = true;
+					SecurityCheckCustomEditAdmin check = new SecurityCheckCustomEditAdmin { LogPassed = false };
+					Assert.False(check.Execute(site));
+					Assert.Equal(new[] { "Admin directory has been relocated, but the default admin directory still exists (it should be deleted)." }, check.FailedDetails.Cast<string>());
 				}
 				finally
 				{

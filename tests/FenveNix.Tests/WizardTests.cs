@@ -59,6 +59,7 @@ namespace FenveNix.Tests
 			using (TempMetabase metabase = new TempMetabase())
 			using (WorkingFolder working = new WorkingFolder(metabase.Folder.Path))
 			using (WizardFrom wizard = NewSiteFromWeb(LicensedSetup(_service.Url, null, SetupType.InstallLeeLoo, "4.61.0.0")))
+			using (MessageBoxAnswerer boxes = new MessageBoxAnswerer("OK", "No"))
 			{
 				string folder = metabase.Folder.File("intranet");
 				wizard.Show();
@@ -72,9 +73,16 @@ namespace FenveNix.Tests
 				Type(wizard, "txtAdminPassword", "secret1");
 				Type(wizard, "txtConfirmAdminPassword", "secret1");
 				Click(wizard, "NextButton");
-				Type(wizard, "EditPathInput", "/secret/edit/");
+				Type(wizard, "EditPathInput", "/edit/");
 				Type(wizard, "AdminPathInput", "/secret/admin/");
 				Click(wizard, "NextButton");
+				Assert.IsType<EditAdminLocation>(wizard.CurrentPage);
+				Type(wizard, "EditPathInput", "/secret/edit/");
+				Click(wizard, "NextButton");
+				Type(wizard, "VPPFolderInput", folder);
+				Click(wizard, "NextButton");
+				Assert.IsType<VPPFoldersLocation>(wizard.CurrentPage);
+				Assert.Equal(new[] { "OK", "OK" }, boxes.Buttons);
 				Directory.CreateDirectory(metabase.Folder.File("vpp"));
 				Type(wizard, "VPPFolderInput", metabase.Folder.File("vpp"));
 				Click(wizard, "NextButton");
@@ -152,6 +160,8 @@ namespace FenveNix.Tests
 				Type(wizard, "UrlTextBox", "http://localhost/");
 				Type(wizard, "DirTextBox", metabase.Folder.File("intranet"));
 				Click(wizard, "NextButton");
+				Type(wizard, "ServerPortTextBox", "14x");
+				Assert.NotEqual("14x", Find<TextBox>(wizard, "ServerPortTextBox").Text);
 				Click(wizard, "NextButton");
 				Type(wizard, "txtAdminUsername", "admin");
 				Type(wizard, "txtAdminPassword", "secret1");

@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using EPiServer.Install;
 
@@ -21,11 +23,28 @@ namespace FenveNix.Components
 		public static InstallPackage DeserializePackage(string path)
 		{
 			BinaryFormatter formatter = new BinaryFormatter();
+			formatter.Binder = new PackageBinder();
 			FileStream stream = new FileStream(path, FileMode.Open);
 			InstallPackage package = formatter.Deserialize(stream) as InstallPackage;
 			stream.Close();
 
 			return package;
+		}
+
+		/// <summary>
+		/// Lets the formatter make only the types that a package holds.
+		/// </summary>
+		private class PackageBinder : SerializationBinder
+		{
+			private static readonly Type[] PackageTypes = { typeof(InstallPackage), typeof(InstallUnit), typeof(InstallUnit[]), typeof(Product), typeof(Product[]), typeof(InstallerType), typeof(Guid) };
+
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				foreach (Type type in PackageTypes)
+					if (type.FullName == typeName)
+						return type;
+				throw new SerializationException(string.Format("The type {0} is not part of an install package.", typeName));
+			}
 		}
 	}
 }

@@ -92,9 +92,11 @@ namespace FenveNix.Components
 		{
 			try
 			{
-				object confObject = System.Configuration.ConfigurationSettings.GetConfig(configSection);
+				ExeConfigurationFileMap map = new ExeConfigurationFileMap();
+				map.ExeConfigFilename = _configFilePath;
+				object confObject = ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None).GetSection(configSection);
 				Type type = confObject.GetType();
-				BindingFlags bFlags = BindingFlags.Instance | BindingFlags.NonPublic |
+				BindingFlags bFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic |
 					BindingFlags.GetField | BindingFlags.GetProperty;
 
 				object retValue = type.InvokeMember(configKey, bFlags, null,

@@ -70,14 +70,14 @@ namespace FenveNix.Components
 		{
 			try {
 				ArrayList list = new ArrayList();
-				// If the property is missing or cannot be read as a collection, the catch below
-				// returns an empty list, so a binding is then added to an empty set.
+				// A missing property gives an empty list. A read that fails throws, so no binding is
+				// put in place of bindings that could not be read.
 				foreach (object o in (CollectionBase)entry.Properties[propertyName])
 					list.Add(o.ToString());
 				return list;
 			}
-			catch {
-				return new ArrayList();
+			catch (Exception e) {
+				throw new Exception("Cannot read " + propertyName + " from IIS metabase, reason: " + e.Message, e);
 			}
 		}
 

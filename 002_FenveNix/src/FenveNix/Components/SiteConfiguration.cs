@@ -589,7 +589,7 @@ namespace FenveNix.Components
 				Assembly binAssembly = Assembly.LoadWithPartialName("episerver, version=" + _productVersion);
 				// The GAC fallback is used only when the loaded assembly comes from the GAC.
 				// Otherwise the original cryptographic error is rethrown.
-				if (!binAssembly.GlobalAssemblyCache) {
+				if (binAssembly == null || !binAssembly.GlobalAssemblyCache) {
 					throw e;
 				}
 
@@ -778,9 +778,6 @@ namespace FenveNix.Components
 		public static SiteConfiguration Load( SiteBase siteBase, ref string encryptionErrorSites )
 		{
 			SiteConfiguration config = new SiteConfiguration( siteBase );
-			// The ref value is reset on every call, so it never holds more than the one site
-			// loaded here.
-			encryptionErrorSites = "";
 			if (siteBase is WebSite) {
 				WebSite website = siteBase as WebSite; 
 					

@@ -86,6 +86,10 @@ namespace FenveNix.Components
                 else
                 {
                     List<string> serverBindingHosts = GetHostsFromServerBindings(GetWebSite.IIsWebServer.ServerBindings);
+                    if (serverBindingHosts.Contains("*"))
+                    {
+                        return true;
+                    }
 
                     foreach (string bindingHost in serverBindingHosts)
                     {

@@ -678,12 +678,13 @@ namespace FenveNix.Controls
 
 		private void ServerPortTextBox_TextChanged(object sender, EventArgs e)
 		{
-			// An emptied box falls back to the placeholder. A value above the maximum is undone to
-			// the last accepted text, keeping the caret position.
+			// An emptied box falls back to the placeholder. A value above the maximum, or text that
+			// is no number, is undone to the last accepted text, keeping the caret position.
+			int port;
 			if( ServerPortTextBox.Text.Length == 0 )
 				SetDefaultServerPortText();
 
-			else if( !ServerPortTextBox.Text.Equals(_defaultPortText) && Convert.ToInt32(ServerPortTextBox.Text) > DbUtil.MaxSQLServerPort )
+			else if( !ServerPortTextBox.Text.Equals(_defaultPortText) && (!int.TryParse(ServerPortTextBox.Text, out port) || port > DbUtil.MaxSQLServerPort) )
 			{
 				int selindex = ServerPortTextBox.SelectionStart;
 				ServerPortTextBox.Text = _lastValidServerPortText;

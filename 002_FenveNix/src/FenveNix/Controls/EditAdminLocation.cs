@@ -135,8 +135,8 @@ namespace FenveNix.Controls
 			
 			CurrentSetupConfig.IsAdminPortSecure = useAdminHttps.Checked;
 			CurrentSetupConfig.IsEditPortSecure = useEditHttps.Checked;
-			// The checks run on the text boxes, not on the stored values, so a leading slash is
-			// not removed for the comparison; "/edit/" passes while "edit/" is refused.
+			// The checks run on the text boxes without their leading slashes, as the paths are
+			// stored; "/edit/" is refused like "edit/".
 			return this.TestEditAdminLocation();
 		}
 
@@ -153,20 +153,22 @@ namespace FenveNix.Controls
 				AdminPathInput.Text += "/";
 			if (!EditPathInput.Text.EndsWith("/"))
 				EditPathInput.Text += "/";
+			string adminPath = AdminPathInput.Text.TrimStart('/');
+			string editPath = EditPathInput.Text.TrimStart('/');
 
 			// The placeholder text and the plain defaults are refused, which forces a custom path.
-			if (AdminPathInput.Text.Equals("your/relative/path/to/admin/") || AdminPathInput.Text.Equals("admin/")) 
+			if (adminPath.Equals("your/relative/path/to/admin/") || adminPath.Equals("admin/")) 
 			{
 				FenveNix.Components.ApplicationInfo.ShowWarning("This admin path is not allowed due to security reasons");
 				return false;
 			}
-			else if (EditPathInput.Text.Equals("your/relative/path/to/edit/") || EditPathInput.Text.Equals("edit/")) 
+			else if (editPath.Equals("your/relative/path/to/edit/") || editPath.Equals("edit/")) 
 			{
 				FenveNix.Components.ApplicationInfo.ShowWarning("This edit path is not allowed due to security reasons");
 				return false;
 			}
 			// The comparison ignores case, so "Edit/" and "edit/" count as the same path.
-			if (String.Compare(EditPathInput.Text, AdminPathInput.Text, true) == 0) 
+			if (String.Compare(editPath, adminPath, true) == 0) 
 			{
 				FenveNix.Components.ApplicationInfo.ShowWarning("The edit path can not be the same as the admin path");
 				return false;

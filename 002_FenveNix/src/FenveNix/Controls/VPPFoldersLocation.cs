@@ -66,10 +66,10 @@ namespace FenveNix.Controls
                 return false;
             }
 
-            // A trailing backslash is added so that "C:\Site" does not reject a sibling such as
-            // "C:\SiteFiles".
+            // A trailing backslash is added to both so that "C:\Site" does not reject a sibling such
+            // as "C:\SiteFiles", but rejects "C:\Site" itself.
             string destinationDir = CurrentSetupConfig.DestinationDir.EndsWith(@"\") ? CurrentSetupConfig.DestinationDir : CurrentSetupConfig.DestinationDir + @"\";
-            if (folder.FullName.StartsWith(destinationDir, StringComparison.InvariantCultureIgnoreCase))
+            if ((folder.FullName + @"\").StartsWith(destinationDir, StringComparison.InvariantCultureIgnoreCase))
             {
                 Components.ApplicationInfo.ShowError(string.Format("The vitual path provider folder cannot be located within the installation directory [{0}].", CurrentSetupConfig.DestinationDir));
                 return false;

@@ -11,11 +11,17 @@ namespace Interop.ActiveDs {
     [InterfaceTypeAttribute(ComInterfaceType.InterfaceIsDual)]
     [TypeLibTypeAttribute(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface IADsFileServiceOperations {
-        
+
         /// <summary>
         /// Members of a dual interface are bound by vtable order, so this declaration order must
         /// not change; the DispId values serve late-bound callers.
         /// </summary>
+        string Name {
+            [DispId(2)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+        }
+        
         string Class {
             [DispId(3)]
             [return: MarshalAs(UnmanagedType.BStr)]
@@ -34,12 +40,6 @@ namespace Interop.ActiveDs {
             get;
         }
 
-        string Name {
-            [DispId(2)]
-            [return: MarshalAs(UnmanagedType.BStr)]
-            get;
-        }
-
         string Parent {
             [DispId(6)]
             [return: MarshalAs(UnmanagedType.BStr)]
@@ -49,15 +49,6 @@ namespace Interop.ActiveDs {
         string Schema {
             [DispId(7)]
             [return: MarshalAs(UnmanagedType.BStr)]
-            get;
-        }
-
-        /// <summary>
-        /// Status is read-only here; Start, Stop, Pause and Continue below are the way to change
-        /// the service state.
-        /// </summary>
-        int Status {
-            [DispId(27)]
             get;
         }
         
@@ -85,6 +76,15 @@ namespace Interop.ActiveDs {
         
         [DispId(14)]
         void GetInfoEx(object vProperties, int lnReserved);
+
+        /// <summary>
+        /// Status is read-only here; Start, Stop, Pause and Continue below are the way to change
+        /// the service state.
+        /// </summary>
+        int Status {
+            [DispId(27)]
+            get;
+        }
 
         [DispId(28)]
         void Start();

@@ -12,6 +12,12 @@ namespace Interop.ActiveDs {
     [TypeLibTypeAttribute(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface IADsFileShare {
         
+        string Name {
+            [DispId(2)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+        }
+        
         string Class {
             [DispId(3)]
             [return: MarshalAs(UnmanagedType.BStr)]
@@ -41,12 +47,27 @@ namespace Interop.ActiveDs {
             [return: MarshalAs(UnmanagedType.BStr)]
             get;
         }
+
+        [DispId(8)]
+        void GetInfo();
         
-        string Name {
-            [DispId(2)]
-            [return: MarshalAs(UnmanagedType.BStr)]
-            get;
-        }
+        [DispId(9)]
+        void SetInfo();
+        
+        [DispId(10)]
+        object Get([MarshalAs(UnmanagedType.BStr)] string bstrName);
+        
+        [DispId(11)]
+        void Put([MarshalAs(UnmanagedType.BStr)] string bstrName, object vProp);
+        
+        [DispId(12)]
+        object GetEx([MarshalAs(UnmanagedType.BStr)] string bstrName);
+        
+        [DispId(13)]
+        void PutEx(int lnControlCode, [MarshalAs(UnmanagedType.BStr)] string bstrName, object vProp);
+        
+        [DispId(14)]
+        void GetInfoEx(object vProperties, int lnReserved);
 
         /// <summary>
         /// Read-only count; only MaxUserCount is settable among the user counts.
@@ -99,26 +120,5 @@ namespace Interop.ActiveDs {
             [DispId(19)]
             set;
         }
-
-        [DispId(8)]
-        void GetInfo();
-        
-        [DispId(9)]
-        void SetInfo();
-        
-        [DispId(10)]
-        object Get([MarshalAs(UnmanagedType.BStr)] string bstrName);
-        
-        [DispId(11)]
-        void Put([MarshalAs(UnmanagedType.BStr)] string bstrName, object vProp);
-        
-        [DispId(12)]
-        object GetEx([MarshalAs(UnmanagedType.BStr)] string bstrName);
-        
-        [DispId(13)]
-        void PutEx(int lnControlCode, [MarshalAs(UnmanagedType.BStr)] string bstrName, object vProp);
-        
-        [DispId(14)]
-        void GetInfoEx(object vProperties, int lnReserved);
     }
 }

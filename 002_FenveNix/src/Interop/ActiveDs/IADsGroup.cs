@@ -11,6 +11,13 @@ namespace Interop.ActiveDs {
     [TypeLibTypeAttribute(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface IADsGroup {
         
+        string Name
+        {
+            [DispId(2)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+        }
+        
         string Class
         {
             [return: MarshalAs(UnmanagedType.BStr)]
@@ -46,22 +53,6 @@ namespace Interop.ActiveDs {
             get;
         }
         
-        string Name
-        {
-            [DispId(2)]
-            [return: MarshalAs(UnmanagedType.BStr)]
-            get;
-        }
-
-        string Description
-        {
-            [DispId(15)]
-            [return: MarshalAs(UnmanagedType.BStr)]
-            get;
-            [DispId(15)]
-            set;
-        }
-        
         [DispId(8)]
         void GetInfo();
         
@@ -82,6 +73,15 @@ namespace Interop.ActiveDs {
         
         [DispId(14)]
         void GetInfoEx(object vProperties, int lnReserved);
+
+        string Description
+        {
+            [DispId(15)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [DispId(15)]
+            set;
+        }
         
         /// <summary>
         /// Returns the member collection, which can be enumerated with foreach through IADsMembers.

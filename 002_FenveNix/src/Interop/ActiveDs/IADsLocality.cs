@@ -10,6 +10,13 @@ namespace Interop.ActiveDs {
     [InterfaceTypeAttribute(ComInterfaceType.InterfaceIsDual)]
     [TypeLibTypeAttribute(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface IADsLocality {
+
+        string Name
+        {
+            [DispId(2)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+        }
         
         string Class
         {
@@ -45,13 +52,38 @@ namespace Interop.ActiveDs {
             [return: MarshalAs(UnmanagedType.BStr)]
             get;
         }
-
-        string Name
-        {
-            [DispId(2)]
-            [return: MarshalAs(UnmanagedType.BStr)]
-            get;
-        }
+        
+        /// <summary>
+        /// GetInfo reloads the property cache from the directory, discarding unsaved Put changes.
+        /// </summary>
+        [DispId(8)]
+        void GetInfo();
+        
+        [DispId(9)]
+        void SetInfo();
+        
+        [DispId(10)]
+        object Get([MarshalAs(UnmanagedType.BStr)] string bstrName);
+        
+        [DispId(11)]
+        void Put([MarshalAs(UnmanagedType.BStr)] string bstrName, object vProp);
+        
+        [DispId(12)]
+        object GetEx([MarshalAs(UnmanagedType.BStr)] string bstrName);
+        
+        /// <summary>
+        /// PutEx takes a control code that decides how the given value changes a multi-valued
+        /// property.
+        /// </summary>
+        [DispId(13)]
+        void PutEx(int lnControlCode, [MarshalAs(UnmanagedType.BStr)] string bstrName, object vProp);
+        
+        /// <summary>
+        /// GetInfoEx loads only the properties named in vProperties; lnReserved is passed through
+        /// unchanged.
+        /// </summary>
+        [DispId(14)]
+        void GetInfoEx(object vProperties, int lnReserved);
         
         string Description
         {
@@ -90,37 +122,5 @@ namespace Interop.ActiveDs {
             [DispId(18)]
             set;
         }
-        
-        /// <summary>
-        /// GetInfo reloads the property cache from the directory, discarding unsaved Put changes.
-        /// </summary>
-        [DispId(8)]
-        void GetInfo();
-        
-        [DispId(9)]
-        void SetInfo();
-        
-        [DispId(10)]
-        object Get([MarshalAs(UnmanagedType.BStr)] string bstrName);
-        
-        [DispId(11)]
-        void Put([MarshalAs(UnmanagedType.BStr)] string bstrName, object vProp);
-        
-        [DispId(12)]
-        object GetEx([MarshalAs(UnmanagedType.BStr)] string bstrName);
-        
-        /// <summary>
-        /// PutEx takes a control code that decides how the given value changes a multi-valued
-        /// property.
-        /// </summary>
-        [DispId(13)]
-        void PutEx(int lnControlCode, [MarshalAs(UnmanagedType.BStr)] string bstrName, object vProp);
-        
-        /// <summary>
-        /// GetInfoEx loads only the properties named in vProperties; lnReserved is passed through
-        /// unchanged.
-        /// </summary>
-        [DispId(14)]
-        void GetInfoEx(object vProperties, int lnReserved);
     }
 }

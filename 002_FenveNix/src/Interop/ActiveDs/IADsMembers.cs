@@ -18,6 +18,16 @@ namespace Interop.ActiveDs {
         }
         
         /// <summary>
+        /// DispId -4 marks the standard COM enumerator that foreach obtains.
+        /// </summary>
+        object _NewEnum
+        {
+            [return: MarshalAs(UnmanagedType.IUnknown)]
+            [DispId(-4)]
+            get;
+        }
+        
+        /// <summary>
         /// Filter is a VARIANT that narrows which members enumeration returns.
         /// </summary>
         object Filter
@@ -26,16 +36,6 @@ namespace Interop.ActiveDs {
             get;
             [DispId(3)]
             set;
-        }
-        
-        /// <summary>
-        /// DispId -4 marks the standard COM enumerator that foreach obtains.
-        /// </summary>
-        object _NewEnum
-        {
-            [return: MarshalAs(UnmanagedType.IUnknown)]
-            [DispId(-4)]
-            get;
         }
     }
 }

@@ -12,6 +12,14 @@ namespace Interop.ActiveDs {
     [TypeLibTypeAttribute(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface IADsNameTranslate {
         
+        /// <summary>
+        /// ChaseReferral is write-only; no getter is declared.
+        /// </summary>
+        int ChaseReferral {
+            [DispId(1)]
+            set;
+        }
+        
         [DispId(2)]
         void Init(int lnSetType, [MarshalAs(UnmanagedType.BStr)] string bstrADsPath);
 
@@ -36,13 +44,5 @@ namespace Interop.ActiveDs {
         
         [DispId(7)]
         object GetEx(int lnFormatType);
-        
-        /// <summary>
-        /// ChaseReferral is write-only; no getter is declared.
-        /// </summary>
-        int ChaseReferral {
-            [DispId(1)]
-            set;
-        }
     }
 }

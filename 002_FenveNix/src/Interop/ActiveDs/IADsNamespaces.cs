@@ -11,6 +11,13 @@ namespace Interop.ActiveDs {
     [TypeLibTypeAttribute(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface IADsNamespaces {
         
+        string Name
+        {
+            [DispId(2)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+        }
+        
         string Class
         {
             [return: MarshalAs(UnmanagedType.BStr)]
@@ -46,25 +53,6 @@ namespace Interop.ActiveDs {
             get;
         }
         
-        string Name
-        {
-            [DispId(2)]
-            [return: MarshalAs(UnmanagedType.BStr)]
-            get;
-        }
-
-        /// <summary>
-        /// DefaultContainer is settable but the change needs SetInfo to persist.
-        /// </summary>
-        string DefaultContainer
-        {
-            [DispId(1)]
-            [return: MarshalAs(UnmanagedType.BStr)]
-            get;
-            [DispId(1)]
-            set;
-        }
-        
         [DispId(8)]
         void GetInfo();
         
@@ -88,5 +76,17 @@ namespace Interop.ActiveDs {
         /// </summary>
         [DispId(14)]
         void GetInfoEx(object vProperties, int lnReserved);
+
+        /// <summary>
+        /// DefaultContainer is settable but the change needs SetInfo to persist.
+        /// </summary>
+        string DefaultContainer
+        {
+            [DispId(1)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [DispId(1)]
+            set;
+        }
     }
 }

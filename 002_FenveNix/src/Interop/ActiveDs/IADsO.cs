@@ -11,6 +11,13 @@ namespace Interop.ActiveDs {
     [TypeLibTypeAttribute(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface IADsO {
         
+        string Name
+        {
+            [DispId(2)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+        }
+        
         string Class
         {
             [return: MarshalAs(UnmanagedType.BStr)]
@@ -46,12 +53,32 @@ namespace Interop.ActiveDs {
             get;
         }
         
-        string Name
-        {
-            [DispId(2)]
-            [return: MarshalAs(UnmanagedType.BStr)]
-            get;
-        }
+        [DispId(8)]
+        void GetInfo();
+        
+        /// <summary>
+        /// Property setters on this object only update the local cache until SetInfo is called.
+        /// </summary>
+        [DispId(9)]
+        void SetInfo();
+        
+        [DispId(10)]
+        object Get([MarshalAs(UnmanagedType.BStr)] string bstrName);
+        
+        [DispId(11)]
+        void Put([MarshalAs(UnmanagedType.BStr)] string bstrName, object vProp);
+        
+        [DispId(12)]
+        object GetEx([MarshalAs(UnmanagedType.BStr)] string bstrName);
+        
+        /// <summary>
+        /// PutEx takes a control code that decides how the value changes a multi-valued property.
+        /// </summary>
+        [DispId(13)]
+        void PutEx(int lnControlCode, [MarshalAs(UnmanagedType.BStr)] string bstrName, object vProp);
+        
+        [DispId(14)]
+        void GetInfoEx(object vProperties, int lnReserved);
 
         string Description
         {
@@ -111,32 +138,5 @@ namespace Interop.ActiveDs {
             [DispId(20)]
             set;
         }
-        
-        [DispId(8)]
-        void GetInfo();
-        
-        /// <summary>
-        /// Property setters on this object only update the local cache until SetInfo is called.
-        /// </summary>
-        [DispId(9)]
-        void SetInfo();
-        
-        [DispId(10)]
-        object Get([MarshalAs(UnmanagedType.BStr)] string bstrName);
-        
-        [DispId(11)]
-        void Put([MarshalAs(UnmanagedType.BStr)] string bstrName, object vProp);
-        
-        [DispId(12)]
-        object GetEx([MarshalAs(UnmanagedType.BStr)] string bstrName);
-        
-        /// <summary>
-        /// PutEx takes a control code that decides how the value changes a multi-valued property.
-        /// </summary>
-        [DispId(13)]
-        void PutEx(int lnControlCode, [MarshalAs(UnmanagedType.BStr)] string bstrName, object vProp);
-        
-        [DispId(14)]
-        void GetInfoEx(object vProperties, int lnReserved);
     }
 }

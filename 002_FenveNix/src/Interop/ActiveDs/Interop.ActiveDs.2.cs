@@ -293,10 +293,10 @@ namespace Interop.ActiveDs
 	public struct ADS_POSTALADDRESS
 	{
 		/// <summary>
-		/// SizeConst fixes the marshalled array at six strings; SizeParamIndex has no parameter to
-		/// refer to inside a struct.
+		/// The six string pointers lie inline in the struct, so the array is marshalled by value at
+		/// SizeConst strings.
 		/// </summary>
-		[MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 0, SizeConst = 6)]
+		[MarshalAs(UnmanagedType.ByValArray, SizeConst = 6, ArraySubType = UnmanagedType.LPWStr)]
 		public string[] PostalAddress;
 	}
 

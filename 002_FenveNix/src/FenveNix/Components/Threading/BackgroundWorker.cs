@@ -74,8 +74,15 @@ namespace FenveNix.Components.Threading
 			object	         result = null;
 			Exception        exThrown = null;
 
-			// Allow exc. to be thrown on this thread
-			del.EndInvoke(asyncResult);
+			// An exception of the task is handed to the completed handlers
+			try
+			{
+				del.EndInvoke(asyncResult);
+			}
+			catch (Exception ex)
+			{
+				exThrown = ex;
+			}
 
 			result = workArg.Result;
 			CompletedTaskEventArgs onCompletedArgs = new CompletedTaskEventArgs(result, exThrown, workArg.Cancel);

@@ -32,8 +32,8 @@ namespace FenveNix.Controls.InputControls
             {
                 throw new NotSupportedException("Not of type 'Encoding'");
             }
-            // Writes the display name, which EncodingFromString may not accept when parsed back.
-            return enc.EncodingName;
+            // Writes the name that EncodingFromString reads back.
+            return enc.WebName;
         }
 
         /// <summary>

@@ -43,7 +43,7 @@ namespace FenveNix.Components.SecurityChecking.SecurityChecks
 				// true.
 				if(siteBase.IsAdminRelocated)
 				{
-					if (LogPassed) PassedDetails.Add("Admin directory has been relocated, but the default admin directory still exists (it should be deleted).");
+					if (LogErrors) FailedDetails.Add("Admin directory has been relocated, but the default admin directory still exists (it should be deleted).");
 					Passed = false;
 				}
 			}
@@ -59,7 +59,7 @@ namespace FenveNix.Components.SecurityChecking.SecurityChecks
 
 				if(siteBase.IsEditRelocated)
 				{
-					if (LogPassed) PassedDetails.Add("Edit directory has been relocated, but the default edit directory still exists (it should be deleted).");
+					if (LogErrors) FailedDetails.Add("Edit directory has been relocated, but the default edit directory still exists (it should be deleted).");
 					Passed = false;
 				}
 			}
