@@ -27,18 +27,20 @@ namespace Smtp
             WriteToLog(String.Format("Configuring SMTP service for {0}... ", account));
             try
             {
-                DirectoryEntry SmtpService = new DirectoryEntry("IIS://LOCALHOST/SMTPSVC");
-                // Only a node whose schema class is IIsSmtpService gets the rights; otherwise only
-                // a log line is written.
-                if (SmtpService.SchemaClassName.Equals("IIsSmtpService"))
+                using (DirectoryEntry SmtpService = new DirectoryEntry("IIS://LOCALHOST/SMTPSVC"))
                 {
-                    Interop.ActiveDs.AccessControlEntry SmtpAdmins = CreateACE(account, (ACLAccessRights.Read | ACLAccessRights.Enumerate));
-                    AddToDACL(SmtpService, SmtpAdmins);
-                    WriteToLog("OK");
-                }
-                else
-                {
-                    WriteToLog("NO SMTP SERVICE FOUND");
+                    // Only a node whose schema class is IIsSmtpService gets the rights; otherwise only
+                    // a log line is written.
+                    if (SmtpService.SchemaClassName.Equals("IIsSmtpService"))
+                    {
+                        Interop.ActiveDs.AccessControlEntry SmtpAdmins = CreateACE(account, (ACLAccessRights.Read | ACLAccessRights.Enumerate));
+                        AddToDACL(SmtpService, SmtpAdmins);
+                        WriteToLog("OK");
+                    }
+                    else
+                    {
+                        WriteToLog("NO SMTP SERVICE FOUND");
+                    }
                 }
             }
             catch (Exception ex)

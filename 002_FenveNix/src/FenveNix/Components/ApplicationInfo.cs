@@ -25,7 +25,7 @@ namespace FenveNix.Components
         }
 		public static void ShowError(string msg)
 		{
-			MessageBox.Show(msg, Title + " error", MessageBoxButtons.OK, MessageBoxIcon.Information,
+			MessageBox.Show(msg, Title + " error", MessageBoxButtons.OK, MessageBoxIcon.Error,
 				MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
 		}
 

@@ -15,20 +15,16 @@ namespace FenveNix.Components
 		public void SerializePackage(InstallPackage package, string path)
 		{
 			BinaryFormatter formatter = new BinaryFormatter();
-			FileStream stream = new FileStream(path, FileMode.Create);
-			formatter.Serialize(stream, package);
-			stream.Close();
+			using (FileStream stream = new FileStream(path, FileMode.Create))
+				formatter.Serialize(stream, package);
 		}
 
 		public static InstallPackage DeserializePackage(string path)
 		{
 			BinaryFormatter formatter = new BinaryFormatter();
 			formatter.Binder = new PackageBinder();
-			FileStream stream = new FileStream(path, FileMode.Open);
-			InstallPackage package = formatter.Deserialize(stream) as InstallPackage;
-			stream.Close();
-
-			return package;
+			using (FileStream stream = new FileStream(path, FileMode.Open))
+				return formatter.Deserialize(stream) as InstallPackage;
 		}
 
 		/// <summary>

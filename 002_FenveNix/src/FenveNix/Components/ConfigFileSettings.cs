@@ -65,6 +65,9 @@ namespace FenveNix.Components
 			get
 			{
 				XmlNode node = this.ConfigXmlDocument.SelectSingleNode("/configuration/system.web/authentication");
+				// Without an authentication element or mode, ASP.NET uses Windows authentication.
+				if (node == null || node.Attributes["mode"] == null)
+					return AuthenticationMode.Windows;
 				string modeStr = node.Attributes["mode"].Value;
 				return (AuthenticationMode) Enum.Parse(typeof(AuthenticationMode), modeStr, true);
 			}

@@ -75,9 +75,8 @@ namespace FenveNix.Components
 			try
 			{
 				XmlSerializer s = new XmlSerializer(typeof(ProgramOptions));
-				TextWriter textWriter = new StreamWriter(_settingsFileName);
-				s.Serialize(textWriter, this);
-				textWriter.Close();
+				using (TextWriter textWriter = new StreamWriter(_settingsFileName))
+					s.Serialize(textWriter, this);
 			}
 			catch {}
 		}
@@ -95,9 +94,8 @@ namespace FenveNix.Components
 				if (File.Exists(_settingsFileName))
 				{
 					XmlSerializer s = new XmlSerializer(typeof(ProgramOptions));
-					TextReader textReader = new StreamReader(_settingsFileName);
-					programOptions = s.Deserialize(textReader) as ProgramOptions;
-					textReader.Close();
+					using (TextReader textReader = new StreamReader(_settingsFileName))
+						programOptions = s.Deserialize(textReader) as ProgramOptions;
 				}
 			}
 			catch {} // if file is corrupt just skip it and start with empty options

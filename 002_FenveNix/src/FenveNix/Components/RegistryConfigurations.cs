@@ -22,7 +22,12 @@ namespace FenveNix.Components
 				{
 					break;
 				}
+				RegistryKey parent = rk;
 				rk = rk.OpenSubKey(keyName);
+				if (parent != Registry.LocalMachine)
+				{
+					parent.Close();
+				}
 			}
 			return rk;
 		}
@@ -43,10 +48,15 @@ namespace FenveNix.Components
 					break;
 				}
 
+				RegistryKey parent = rk;
 				if (i == values.Length - 1)
 					rk = rk.OpenSubKey(keyName, true);
 				else
 					rk = rk.OpenSubKey(keyName);
+				if (parent != Registry.LocalMachine)
+				{
+					parent.Close();
+				}
 			}
 			return rk;
 		}

@@ -38,14 +38,16 @@ namespace FenveNix.Components
 
 		public bool DeleteWeb(SiteBase siteBase) {
 			try {
-				DirectoryEntry entry = new DirectoryEntry(siteBase.IIsPath);
-				if (entry != null) {
-					DirectoryEntry parent = entry.Parent;
-					// Removes the IIS entry through its parent, and CommitChanges writes the
-					// removal to the metabase.
-					parent.Children.Remove(entry);
-					parent.CommitChanges();
-					return true;
+				using (DirectoryEntry entry = new DirectoryEntry(siteBase.IIsPath)) {
+					if (entry != null) {
+						using (DirectoryEntry parent = entry.Parent) {
+							// Removes the IIS entry through its parent, and CommitChanges writes the
+							// removal to the metabase.
+							parent.Children.Remove(entry);
+							parent.CommitChanges();
+							return true;
+						}
+					}
 				}
 			}
 			catch (Exception e) {

@@ -21,8 +21,8 @@ namespace FenveNix.Components
         {
             try
             {
-                ServiceController ctr = new ServiceController(name);
-                return ctr.Status;
+                using (ServiceController ctr = new ServiceController(name))
+                    return ctr.Status;
             }
             catch
             { }
@@ -37,11 +37,12 @@ namespace FenveNix.Components
         {
             try
             {
-                ServiceController ctr = new ServiceController(name);
-
-                ctr.Start();
-                ctr.WaitForStatus(ServiceControllerStatus.Running, new TimeSpan(0, 0, 10));
-                return true;
+                using (ServiceController ctr = new ServiceController(name))
+                {
+                    ctr.Start();
+                    ctr.WaitForStatus(ServiceControllerStatus.Running, new TimeSpan(0, 0, 10));
+                    return true;
+                }
             }
             catch
             {
@@ -70,16 +71,18 @@ namespace FenveNix.Components
         /// </summary>
         public static void RestartService(string serviceName)
         {
-            ServiceController service = new ServiceController(serviceName);
-            if (service.Status == ServiceControllerStatus.Running)
+            using (ServiceController service = new ServiceController(serviceName))
             {
-                service.Stop();
-                // A stop that takes longer than 10 seconds throws, and the service is then not
-                // started.
-                service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(10));
-            }
+                if (service.Status == ServiceControllerStatus.Running)
+                {
+                    service.Stop();
+                    // A stop that takes longer than 10 seconds throws, and the service is then not
+                    // started.
+                    service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(10));
+                }
 
-            service.Start();
+                service.Start();
+            }
         }
 
 

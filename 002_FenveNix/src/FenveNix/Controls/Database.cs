@@ -108,7 +108,7 @@ namespace FenveNix.Controls
 				ApplicationInfo.ShowMsg( "Enter a databasename" );
 				return false;
 			}
-			if ( !Common.IsValidName(newDatabaseName.Text) )
+			if ( newDatabase.Checked && !Common.IsValidName(newDatabaseName.Text) )
 			{
 				ApplicationInfo.ShowMsg("Database name can only contain alphanumeric characters");					
 				return false;

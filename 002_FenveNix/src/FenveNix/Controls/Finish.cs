@@ -271,15 +271,15 @@ namespace FenveNix.Controls {
 					}
 
 					// If admin port is set to be secure change http:// to https://
-					if (CurrentSetupConfig.IsAdminPortSecure)
-						redirectUrl = redirectUrl.Replace("http", "https");
+					if (CurrentSetupConfig.IsAdminPortSecure && redirectUrl.StartsWith("http://"))
+						redirectUrl = "https://" + redirectUrl.Substring("http://".Length);
 
 					if (CurrentSetupConfig.VirtualDirectory != string.Empty && CurrentSetupConfig.VirtualDirectory != null)
 					{
 						if (!redirectUrl.EndsWith("/") && !CurrentSetupConfig.VirtualDirectory.StartsWith("/"))
 							redirectUrl = redirectUrl + "/" + CurrentSetupConfig.VirtualDirectory;
 						else
-							redirectUrl += CurrentSetupConfig.VirtualDirectory;
+							redirectUrl += redirectUrl.EndsWith("/") ? CurrentSetupConfig.VirtualDirectory.TrimStart('/') : CurrentSetupConfig.VirtualDirectory;
 					}
 
 					try 
@@ -397,7 +397,7 @@ namespace FenveNix.Controls {
 			IIsWebServer web = new IIsWebServer(CurrentSetupConfig.SiteInstance);
 			
 			IIsWebVirtualDir virtualDir = web.CreateRoot();
-			IIsWebVirtualDir newVirtualDir = virtualDir.FindVirtualDirectory(CurrentSetupConfig.VirtualDirectory);
+			IIsWebVirtualDir newVirtualDir = virtualDir.FindVirtualDirectory(CurrentSetupConfig.VirtualDirectory.TrimStart('/').TrimEnd('/'));
 			
 			// An existing virtual directory is reused without changing its Path.
 			if (newVirtualDir == null  && CurrentSetupConfig.VirtualDirectory.Length > 0) {

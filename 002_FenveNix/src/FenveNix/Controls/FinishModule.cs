@@ -148,9 +148,9 @@ namespace FenveNix.Controls
             else
                 path = setupPagePath;
 
-			// A UIPort of 0 means no port is set, and 80 is used instead.
+			// A UIPort of 0 means no port is set, and the scheme's default port is used instead.
 			if(CurrentSetupConfig.UIPort == 0)
-				port = 80;
+				port = CurrentSetupConfig.IsUIPortSecure ? 443 : 80;
 			else
 				port = CurrentSetupConfig.UIPort;
 

@@ -179,8 +179,8 @@ namespace FenveNix.Controls
 				return false;
 			}
 						
-			// The check is case-sensitive, so "PKG.ZIP" is rejected.
-			if(!packageFile.EndsWith(".zip"))
+			// The check ignores case, so "PKG.ZIP" is accepted.
+			if(!packageFile.EndsWith(".zip", StringComparison.OrdinalIgnoreCase))
 			{
 				ApplicationInfo.ShowMsg("Invalid filetype, only .zip files allowed.");
 				packageTextBox.Focus();

@@ -172,9 +172,9 @@ namespace FenveNix.Controls
 			{
 				// The lookup is under the root of the chosen site instance, keyed by the site
 				// name.
-				DirectoryEntry entry = new DirectoryEntry(string.Format("IIS://LOCALHOST/W3SVC/{0}/Root/{1}", CurrentSetupConfig.SiteInstance, CurrentSetupConfig.SiteName));
-				if (IsVirtualDir(entry))
-					return (ApplicationInfo.ShowYesNoQuestion("A site with the name \"" + CurrentSetupConfig.SiteName + "\" already exists. Continue anyway?", false) == DialogResult.Yes);
+				using (DirectoryEntry entry = new DirectoryEntry(string.Format("IIS://LOCALHOST/W3SVC/{0}/Root/{1}", CurrentSetupConfig.SiteInstance, CurrentSetupConfig.SiteName)))
+					if (IsVirtualDir(entry))
+						return (ApplicationInfo.ShowYesNoQuestion("A site with the name \"" + CurrentSetupConfig.SiteName + "\" already exists. Continue anyway?", false) == DialogResult.Yes);
 			}
 
 			DirectoryInfo di = new DirectoryInfo(CurrentSetupConfig.DestinationDir);

@@ -7,7 +7,7 @@ namespace FenveNix.Forms
 {
 	public class UpgradeWizardForm : InstallWizardFormBase
 	{
-		public UpgradeWizardForm() : this(null)
+		public UpgradeWizardForm() : base(null)
         {
             InitializeComponent();
         }

@@ -180,8 +180,9 @@ namespace FenveNix.Components.SecurityChecking {
             SecurityCheckResultsCollection results = new SecurityCheckResultsCollection();
             bool passed = true;
 
-            if (h!=null)
-                h(siteBase);
+            AnalyzingHandler handler = h;
+            if (handler!=null)
+                handler(siteBase);
             foreach (SecurityCheck check in List) {
                 // Execute overwrites the shared check's Passed flag and details. Results therefore
                 // have to be recorded before the next site runs.
