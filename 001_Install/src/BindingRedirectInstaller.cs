@@ -46,20 +46,19 @@ internal class BindingRedirectInstaller : Installer
         xmlDocument.Load(ConfigPath);
         XmlNamespaceManager xmlNamespaceManager = new XmlNamespaceManager(xmlDocument.NameTable);
         xmlNamespaceManager.AddNamespace(StringDecoder.DecodeString("ᓖᓜ"), StringDecoder.DecodeString("ᓞᓛᓗᒣᓜᓌᓑᓎᓖᓊᓜᒖᓖᓒᓌᓛᓘᓜᓘᓏᓝᒖᓌᓘᓖᒣᓊᓜᓖᒗᓟᒚ"));
-        XmlNode xmlNode = FindDependentAssemblyNode(xmlNamespaceManager, xmlDocument);
+        XmlNode identityNode = FindDependentAssemblyNode(xmlNamespaceManager, xmlDocument);
         // An empty SavedConfigXml means AddBindingRedirect created this element, so the whole
         // parent is removed. Otherwise the parent's inner XML goes back to what was captured
         // before writing.
         if (SavedConfigXml == string.Empty)
         {
-            xmlNode.ParentNode.ParentNode.RemoveChild(xmlNode.ParentNode);
+            identityNode.ParentNode.ParentNode.RemoveChild(identityNode.ParentNode);
         }
         else
         {
-            xmlNode.ParentNode.InnerXml = SavedConfigXml;
+            identityNode.ParentNode.InnerXml = SavedConfigXml;
         }
         xmlDocument.Save(ConfigPath);
-        xmlDocument = null;
     }
 
     /// <summary>
@@ -73,23 +72,22 @@ internal class BindingRedirectInstaller : Installer
         xmlDocument.Load(ConfigPath);
         XmlNamespaceManager xmlNamespaceManager = new XmlNamespaceManager(xmlDocument.NameTable);
         xmlNamespaceManager.AddNamespace(StringDecoder.DecodeString("ᓖᓜ"), StringDecoder.DecodeString("ᓞᓛᓗᒣᓜᓌᓑᓎᓖᓊᓜᒖᓖᓒᓌᓛᓘᓜᓘᓏᓝᒖᓌᓘᓖᒣᓊᓜᓖᒗᓟᒚ"));
-        XmlNode xmlNode = FindDependentAssemblyNode(xmlNamespaceManager, xmlDocument);
-        if (xmlNode == null)
+        XmlNode identityNode = FindDependentAssemblyNode(xmlNamespaceManager, xmlDocument);
+        if (identityNode == null)
         {
-            xmlNode = CreateDependentAssemblyNode(SourceAssembly, xmlDocument, xmlNamespaceManager);
+            identityNode = CreateDependentAssemblyNode(SourceAssembly, xmlDocument, xmlNamespaceManager);
         }
         else
         {
             // This is captured before WriteBindingRedirect replaces the existing redirects, so
             // that RemoveBindingRedirect can restore them.
-            SavedConfigXml = xmlNode.ParentNode.InnerXml;
+            SavedConfigXml = identityNode.ParentNode.InnerXml;
         }
-        WriteBindingRedirect(SourceAssembly.Version, xmlNode.ParentNode, xmlDocument, xmlNamespaceManager);
+        WriteBindingRedirect(SourceAssembly.Version, identityNode.ParentNode, xmlDocument, xmlNamespaceManager);
         xmlDocument.Save(ConfigPath);
         // This is set only after Save succeeds, so Rollback leaves the file alone if writing
         // failed.
         IsRedirectWritten = true;
-        xmlDocument = null;
     }
 
     /// <summary>
@@ -99,19 +97,19 @@ internal class BindingRedirectInstaller : Installer
     /// </summary>
     internal void WriteBindingRedirect(Version version, XmlNode parentNode, XmlDocument document, XmlNamespaceManager namespaceManager)
     {
-        XmlNode xmlNode = document.CreateNode(XmlNodeType.Element, StringDecoder.DecodeString("ᓋᓒᓗᓍᓒᓗᓐᒻᓎᓍᓒᓛᓎᓌᓝ"), StringDecoder.DecodeString("ᓞᓛᓗᒣᓜᓌᓑᓎᓖᓊᓜᒖᓖᓒᓌᓛᓘᓜᓘᓏᓝᒖᓌᓘᓖᒣᓊᓜᓖᒗᓟᒚ"));
-        XmlAttribute xmlAttribute = document.CreateAttribute(StringDecoder.DecodeString("ᓘᓕᓍᒿᓎᓛᓜᓒᓘᓗ"));
-        XmlAttribute xmlAttribute2 = document.CreateAttribute(StringDecoder.DecodeString("ᓗᓎᓠᒿᓎᓛᓜᓒᓘᓗ"));
-        xmlAttribute2.Value = version.ToString();
-        xmlAttribute.Value = string.Format(StringDecoder.DecodeString("ᓤᒙᓦᒗᒙᒗᒙᒗᒙᒖᓤᒙᓦᒗᒟᒞᒞᒜᒞᒗᒟᒞᒞᒜᒞᒗᒟᒞᒞᒜᒞ"), version.Major);
-        xmlNode.Attributes.Append(xmlAttribute);
-        xmlNode.Attributes.Append(xmlAttribute2);
-        XmlNodeList xmlNodeList = parentNode.SelectNodes(StringDecoder.DecodeString("ᓖᓜᒣᓋᓒᓗᓍᓒᓗᓐᒻᓎᓍᓒᓛᓎᓌᓝ"), namespaceManager);
-        for (int i = xmlNodeList.Count - 1; i >= 0; i--)
+        XmlNode redirectNode = document.CreateNode(XmlNodeType.Element, StringDecoder.DecodeString("ᓋᓒᓗᓍᓒᓗᓐᒻᓎᓍᓒᓛᓎᓌᓝ"), StringDecoder.DecodeString("ᓞᓛᓗᒣᓜᓌᓑᓎᓖᓊᓜᒖᓖᓒᓌᓛᓘᓜᓘᓏᓝᒖᓌᓘᓖᒣᓊᓜᓖᒗᓟᒚ"));
+        XmlAttribute oldVersionAttribute = document.CreateAttribute(StringDecoder.DecodeString("ᓘᓕᓍᒿᓎᓛᓜᓒᓘᓗ"));
+        XmlAttribute newVersionAttribute = document.CreateAttribute(StringDecoder.DecodeString("ᓗᓎᓠᒿᓎᓛᓜᓒᓘᓗ"));
+        newVersionAttribute.Value = version.ToString();
+        oldVersionAttribute.Value = string.Format(StringDecoder.DecodeString("ᓤᒙᓦᒗᒙᒗᒙᒗᒙᒖᓤᒙᓦᒗᒟᒞᒞᒜᒞᒗᒟᒞᒞᒜᒞᒗᒟᒞᒞᒜᒞ"), version.Major);
+        redirectNode.Attributes.Append(oldVersionAttribute);
+        redirectNode.Attributes.Append(newVersionAttribute);
+        XmlNodeList existingRedirects = parentNode.SelectNodes(StringDecoder.DecodeString("ᓖᓜᒣᓋᓒᓗᓍᓒᓗᓐᒻᓎᓍᓒᓛᓎᓌᓝ"), namespaceManager);
+        for (int i = existingRedirects.Count - 1; i >= 0; i--)
         {
-            xmlNodeList[i].ParentNode.RemoveChild(xmlNodeList[i]);
+            existingRedirects[i].ParentNode.RemoveChild(existingRedirects[i]);
         }
-        parentNode.AppendChild(xmlNode);
+        parentNode.AppendChild(redirectNode);
     }
 
     /// <summary>
@@ -121,43 +119,43 @@ internal class BindingRedirectInstaller : Installer
     /// </summary>
     internal XmlNode CreateDependentAssemblyNode(AssemblyName assemblyName, XmlDocument document, XmlNamespaceManager namespaceManager)
     {
-        XmlNode xmlNode;
-        if ((xmlNode = document.SelectSingleNode(StringDecoder.DecodeString("ᒘᓌᓘᓗᓏᓒᓐᓞᓛᓊᓝᓒᓘᓗ"))) == null)
+        XmlNode configurationNode;
+        if ((configurationNode = document.SelectSingleNode(StringDecoder.DecodeString("ᒘᓌᓘᓗᓏᓒᓐᓞᓛᓊᓝᓒᓘᓗ"))) == null)
         {
-            document.AppendChild(xmlNode = document.CreateNode(XmlNodeType.Element, StringDecoder.DecodeString("ᓌᓘᓗᓏᓒᓐᓞᓛᓊᓝᓒᓘᓗ"), null));
+            document.AppendChild(configurationNode = document.CreateNode(XmlNodeType.Element, StringDecoder.DecodeString("ᓌᓘᓗᓏᓒᓐᓞᓛᓊᓝᓒᓘᓗ"), null));
         }
-        XmlNode xmlNode2;
-        if ((xmlNode2 = document.SelectSingleNode(StringDecoder.DecodeString("ᒘᓌᓘᓗᓏᓒᓐᓞᓛᓊᓝᓒᓘᓗᒘᓛᓞᓗᓝᓒᓖᓎ"))) == null)
+        XmlNode runtimeNode;
+        if ((runtimeNode = document.SelectSingleNode(StringDecoder.DecodeString("ᒘᓌᓘᓗᓏᓒᓐᓞᓛᓊᓝᓒᓘᓗᒘᓛᓞᓗᓝᓒᓖᓎ"))) == null)
         {
-            xmlNode.AppendChild(xmlNode2 = document.CreateNode(XmlNodeType.Element, StringDecoder.DecodeString("ᓛᓞᓗᓝᓒᓖᓎ"), null));
+            configurationNode.AppendChild(runtimeNode = document.CreateNode(XmlNodeType.Element, StringDecoder.DecodeString("ᓛᓞᓗᓝᓒᓖᓎ"), null));
         }
-        XmlNode xmlNode3;
-        if ((xmlNode3 = document.SelectSingleNode(StringDecoder.DecodeString("ᒘᓌᓘᓗᓏᓒᓐᓞᓛᓊᓝᓒᓘᓗᒘᓛᓞᓗᓝᓒᓖᓎᒘᓖᓜᒣᓊᓜᓜᓎᓖᓋᓕᓢᒫᓒᓗᓍᓒᓗᓐ"), namespaceManager)) == null)
+        XmlNode bindingNode;
+        if ((bindingNode = document.SelectSingleNode(StringDecoder.DecodeString("ᒘᓌᓘᓗᓏᓒᓐᓞᓛᓊᓝᓒᓘᓗᒘᓛᓞᓗᓝᓒᓖᓎᒘᓖᓜᒣᓊᓜᓜᓎᓖᓋᓕᓢᒫᓒᓗᓍᓒᓗᓐ"), namespaceManager)) == null)
         {
-            xmlNode2.AppendChild(xmlNode3 = document.CreateNode(XmlNodeType.Element, StringDecoder.DecodeString("ᓊᓜᓜᓎᓖᓋᓕᓢᒫᓒᓗᓍᓒᓗᓐ"), StringDecoder.DecodeString("ᓞᓛᓗᒣᓜᓌᓑᓎᓖᓊᓜᒖᓖᓒᓌᓛᓘᓜᓘᓏᓝᒖᓌᓘᓖᒣᓊᓜᓖᒗᓟᒚ")));
+            runtimeNode.AppendChild(bindingNode = document.CreateNode(XmlNodeType.Element, StringDecoder.DecodeString("ᓊᓜᓜᓎᓖᓋᓕᓢᒫᓒᓗᓍᓒᓗᓐ"), StringDecoder.DecodeString("ᓞᓛᓗᒣᓜᓌᓑᓎᓖᓊᓜᒖᓖᓒᓌᓛᓘᓜᓘᓏᓝᒖᓌᓘᓖᒣᓊᓜᓖᒗᓟᒚ")));
         }
-        XmlNode xmlNode4;
-        xmlNode3.AppendChild(xmlNode4 = document.CreateNode(XmlNodeType.Element, StringDecoder.DecodeString("ᓍᓎᓙᓎᓗᓍᓎᓗᓝᒪᓜᓜᓎᓖᓋᓕᓢ"), StringDecoder.DecodeString("ᓞᓛᓗᒣᓜᓌᓑᓎᓖᓊᓜᒖᓖᓒᓌᓛᓘᓜᓘᓏᓝᒖᓌᓘᓖᒣᓊᓜᓖᒗᓟᒚ")));
-        XmlNode xmlNode5 = document.CreateNode(XmlNodeType.Element, StringDecoder.DecodeString("ᓊᓜᓜᓎᓖᓋᓕᓢᒲᓍᓎᓗᓝᓒᓝᓢ"), StringDecoder.DecodeString("ᓞᓛᓗᒣᓜᓌᓑᓎᓖᓊᓜᒖᓖᓒᓌᓛᓘᓜᓘᓏᓝᒖᓌᓘᓖᒣᓊᓜᓖᒗᓟᒚ"));
-        XmlAttribute xmlAttribute = document.CreateAttribute(StringDecoder.DecodeString("ᓗᓊᓖᓎ"));
-        XmlAttribute xmlAttribute2 = document.CreateAttribute(StringDecoder.DecodeString("ᓙᓞᓋᓕᓒᓌᒴᓎᓢᒽᓘᓔᓎᓗ"));
-        XmlAttribute xmlAttribute3 = document.CreateAttribute(StringDecoder.DecodeString("ᓌᓞᓕᓝᓞᓛᓎ"));
-        xmlAttribute.Value = assemblyName.Name;
-        xmlAttribute2.Value = ToHexString(assemblyName.GetPublicKeyToken());
+        XmlNode dependentNode;
+        bindingNode.AppendChild(dependentNode = document.CreateNode(XmlNodeType.Element, StringDecoder.DecodeString("ᓍᓎᓙᓎᓗᓍᓎᓗᓝᒪᓜᓜᓎᓖᓋᓕᓢ"), StringDecoder.DecodeString("ᓞᓛᓗᒣᓜᓌᓑᓎᓖᓊᓜᒖᓖᓒᓌᓛᓘᓜᓘᓏᓝᒖᓌᓘᓖᒣᓊᓜᓖᒗᓟᒚ")));
+        XmlNode identityNode = document.CreateNode(XmlNodeType.Element, StringDecoder.DecodeString("ᓊᓜᓜᓎᓖᓋᓕᓢᒲᓍᓎᓗᓝᓒᓝᓢ"), StringDecoder.DecodeString("ᓞᓛᓗᒣᓜᓌᓑᓎᓖᓊᓜᒖᓖᓒᓌᓛᓘᓜᓘᓏᓝᒖᓌᓘᓖᒣᓊᓜᓖᒗᓟᒚ"));
+        XmlAttribute nameAttribute = document.CreateAttribute(StringDecoder.DecodeString("ᓗᓊᓖᓎ"));
+        XmlAttribute tokenAttribute = document.CreateAttribute(StringDecoder.DecodeString("ᓙᓞᓋᓕᓒᓌᒴᓎᓢᒽᓘᓔᓎᓗ"));
+        XmlAttribute cultureAttribute = document.CreateAttribute(StringDecoder.DecodeString("ᓌᓞᓕᓝᓞᓛᓎ"));
+        nameAttribute.Value = assemblyName.Name;
+        tokenAttribute.Value = ToHexString(assemblyName.GetPublicKeyToken());
         // A neutral culture and the invariant culture (empty name) both get the same fixed value.
         if (assemblyName.CultureInfo.IsNeutralCulture || assemblyName.CultureInfo.Name == string.Empty)
         {
-            xmlAttribute3.Value = StringDecoder.DecodeString("ᓗᓎᓞᓝᓛᓊᓕ");
+            cultureAttribute.Value = StringDecoder.DecodeString("ᓗᓎᓞᓝᓛᓊᓕ");
         }
         else
         {
-            xmlAttribute3.Value = assemblyName.CultureInfo.Name;
+            cultureAttribute.Value = assemblyName.CultureInfo.Name;
         }
-        xmlNode5.Attributes.Append(xmlAttribute);
-        xmlNode5.Attributes.Append(xmlAttribute2);
-        xmlNode5.Attributes.Append(xmlAttribute3);
-        xmlNode4.AppendChild(xmlNode5);
-        return xmlNode5;
+        identityNode.Attributes.Append(nameAttribute);
+        identityNode.Attributes.Append(tokenAttribute);
+        identityNode.Attributes.Append(cultureAttribute);
+        dependentNode.AppendChild(identityNode);
+        return identityNode;
     }
 
     /// <summary>

@@ -189,20 +189,19 @@ internal class DatabaseInstaller : Installer, ISqlContext
         SqlCommand sqlCommand = new SqlCommand(string.Empty, GlobalConn, GlobalTran);
         Stream baseStream = File.Open(SqlFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
         ContentLineReader contentLineReader = new ContentLineReader(baseStream);
-        int num = 0;
+        int batchCount = 0;
         try
         {
             // Each batch may run up to 300 seconds.
             sqlCommand.CommandTimeout = 300;
-            string text;
-            while ((text = contentLineReader.ReadContent()) != null)
+            string batch;
+            while ((batch = contentLineReader.ReadContent()) != null)
             {
-                sqlCommand.CommandText = text;
-                num++;
+                sqlCommand.CommandText = batch;
+                batchCount++;
                 try
                 {
                     sqlCommand.ExecuteNonQuery();
-                    continue;
                 }
                 catch (SqlException ex)
                 {
@@ -221,15 +220,11 @@ internal class DatabaseInstaller : Installer, ISqlContext
                     {
                         throw ex;
                     }
-                    string text2 = text;
-                    int startIndex = 0;
-                    string text3 = text;
-                    int lineEnd = text3.IndexOfAny(new char[2] { '\n', '\r' });
+                    int lineEnd = batch.IndexOfAny(new char[] { '\n', '\r' });
                     // Logs only the first line of the batch, or the whole batch if it has no line
                     // break.
-                    string text4 = lineEnd < 0 ? text2 : text2.Substring(startIndex, lineEnd);
-                    base.Context.LogMessage(StringDecoder.DecodeString("ᒲᓐᓗᓘᓛᓒᓗᓐᒉᓎᓛᓛᓘᓛᒉᓏᓘᓛᒉ") + text4 + StringDecoder.DecodeString("ᒕᒉᓊᓜᓜᓞᓖᓒᓗᓐᒉᒼᒺᒵᒉᒼᓎᓛᓟᓎᓛᒉᒛᒙᒙᒙᒉᓜᓙᓎᓌᓒᓏᓒᓌᒉᓌᓘᓍᓎ"));
-                    continue;
+                    string firstLine = lineEnd < 0 ? batch : batch.Substring(0, lineEnd);
+                    base.Context.LogMessage(StringDecoder.DecodeString("ᒲᓐᓗᓘᓛᓒᓗᓐᒉᓎᓛᓛᓘᓛᒉᓏᓘᓛᒉ") + firstLine + StringDecoder.DecodeString("ᒕᒉᓊᓜᓜᓞᓖᓒᓗᓐᒉᒼᒺᒵᒉᒼᓎᓛᓟᓎᓛᒉᒛᒙᒙᒙᒉᓜᓙᓎᓌᓒᓏᓒᓌᒉᓌᓘᓍᓎ"));
                 }
             }
         }
@@ -239,7 +234,7 @@ internal class DatabaseInstaller : Installer, ISqlContext
             baseStream.Close();
             // The count includes tolerated failed batches and is logged even when an exception
             // escapes.
-            base.Context.LogMessage(string.Format(StringDecoder.DecodeString("ᓤᒙᓦᒉᓚᓞᓎᓛᓒᓎᓜᒉᓠᓑᓎᓛᓎᒉᓎᓡᓎᓌᓞᓝᓎᓍᒉᓊᓐᓊᓒᓗᓜᓝᒉᓍᓊᓝᓊᓋᓊᓜᓎ"), num));
+            base.Context.LogMessage(string.Format(StringDecoder.DecodeString("ᓤᒙᓦᒉᓚᓞᓎᓛᓒᓎᓜᒉᓠᓑᓎᓛᓎᒉᓎᓡᓎᓌᓞᓝᓎᓍᒉᓊᓐᓊᓒᓗᓜᓝᒉᓍᓊᓝᓊᓋᓊᓜᓎ"), batchCount));
         }
         // The admin user is created only when HashAdminPassword is true.
         if (HashAdminPassword)
@@ -258,22 +253,14 @@ internal class DatabaseInstaller : Installer, ISqlContext
         saltedPasswordHash.GenerateSaltAndHash(password);
         SqlCommand sqlCommand = new SqlCommand(StringDecoder.DecodeString("ᓗᓎᓝᒼᓒᓍᒼᓊᓟᓎ"), GlobalConn, GlobalTran);
         sqlCommand.CommandType = CommandType.StoredProcedure;
-        SqlParameter sqlParameter = sqlCommand.Parameters.Add(new SqlParameter(StringDecoder.DecodeString("ᒩᒼᓒᓍ"), SqlDbType.Int, 4));
-        sqlParameter.Value = 0;
-        SqlParameter sqlParameter2 = sqlCommand.Parameters.Add(new SqlParameter(StringDecoder.DecodeString("ᒩᒪᓌᓝᓒᓟᓎ"), SqlDbType.Bit, 4));
-        sqlParameter2.Value = 1;
-        SqlParameter sqlParameter3 = sqlCommand.Parameters.Add(new SqlParameter(StringDecoder.DecodeString("ᒩᒭᓎᓜᓌᓛᓒᓙᓝᓒᓘᓗ"), SqlDbType.VarChar, 255));
-        sqlParameter3.Value = StringDecoder.DecodeString("ᒪᓍᓖᓒᓗᓒᓜᓝᓛᓊᓝᓘᓛᒉᓌᓛᓎᓊᓝᓎᓍᒉᓋᓢᒉᓒᓗᓜᓝᓊᓕᓕᓊᓝᓒᓘᓗ");
-        SqlParameter sqlParameter4 = sqlCommand.Parameters.Add(new SqlParameter(StringDecoder.DecodeString("ᒩᒯᓊᓒᓕᓎᓍᒪᓝᓝᓎᓖᓙᓝᓜ"), SqlDbType.Int, 4));
-        sqlParameter4.Value = 0;
-        SqlParameter sqlParameter5 = sqlCommand.Parameters.Add(new SqlParameter(StringDecoder.DecodeString("ᒩᒷᓊᓖᓎ"), SqlDbType.VarChar, 450));
-        sqlParameter5.Value = userName;
-        SqlParameter sqlParameter6 = sqlCommand.Parameters.Add(new SqlParameter(StringDecoder.DecodeString("ᒩᒽᓢᓙᓎ"), SqlDbType.Int, 4));
-        sqlParameter6.Value = 2;
-        SqlParameter sqlParameter7 = sqlCommand.Parameters.Add(new SqlParameter(StringDecoder.DecodeString("ᒩᒱᓊᓜᓑ"), SqlDbType.VarBinary, 30));
-        sqlParameter7.Value = saltedPasswordHash.Hash;
-        SqlParameter sqlParameter8 = sqlCommand.Parameters.Add(new SqlParameter(StringDecoder.DecodeString("ᒩᒼᓊᓕᓝ"), SqlDbType.VarBinary, 30));
-        sqlParameter8.Value = saltedPasswordHash.Salt;
+        sqlCommand.Parameters.Add(new SqlParameter(StringDecoder.DecodeString("ᒩᒼᓒᓍ"), SqlDbType.Int, 4)).Value = 0;
+        sqlCommand.Parameters.Add(new SqlParameter(StringDecoder.DecodeString("ᒩᒪᓌᓝᓒᓟᓎ"), SqlDbType.Bit, 4)).Value = 1;
+        sqlCommand.Parameters.Add(new SqlParameter(StringDecoder.DecodeString("ᒩᒭᓎᓜᓌᓛᓒᓙᓝᓒᓘᓗ"), SqlDbType.VarChar, 255)).Value = StringDecoder.DecodeString("ᒪᓍᓖᓒᓗᓒᓜᓝᓛᓊᓝᓘᓛᒉᓌᓛᓎᓊᓝᓎᓍᒉᓋᓢᒉᓒᓗᓜᓝᓊᓕᓕᓊᓝᓒᓘᓗ");
+        sqlCommand.Parameters.Add(new SqlParameter(StringDecoder.DecodeString("ᒩᒯᓊᓒᓕᓎᓍᒪᓝᓝᓎᓖᓙᓝᓜ"), SqlDbType.Int, 4)).Value = 0;
+        sqlCommand.Parameters.Add(new SqlParameter(StringDecoder.DecodeString("ᒩᒷᓊᓖᓎ"), SqlDbType.VarChar, 450)).Value = userName;
+        sqlCommand.Parameters.Add(new SqlParameter(StringDecoder.DecodeString("ᒩᒽᓢᓙᓎ"), SqlDbType.Int, 4)).Value = 2;
+        sqlCommand.Parameters.Add(new SqlParameter(StringDecoder.DecodeString("ᒩᒱᓊᓜᓑ"), SqlDbType.VarBinary, 30)).Value = saltedPasswordHash.Hash;
+        sqlCommand.Parameters.Add(new SqlParameter(StringDecoder.DecodeString("ᒩᒼᓊᓕᓝ"), SqlDbType.VarBinary, 30)).Value = saltedPasswordHash.Salt;
         sqlCommand.ExecuteNonQuery();
     }
 

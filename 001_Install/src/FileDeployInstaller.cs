@@ -46,30 +46,29 @@ internal class FileDeployInstaller : Installer
     public override void Install(IDictionary savedState)
     {
         base.Install(savedState);
-        string[] array = PreviousVersionSuffixes;
-        foreach (string text in array)
+        foreach (string suffix in PreviousVersionSuffixes)
         {
             // When the destination ends with one of these suffixes, a sibling path is formed by
             // dropping the suffix and adding its extension. If that file exists, it is moved aside
             // in the same directory, replacing a file left under that name by an earlier install.
             // Only the last rename is recorded for rollback.
-            if (!DestinationFilePath.EndsWith(text))
+            if (!DestinationFilePath.EndsWith(suffix))
             {
                 continue;
             }
             base.Context.LogMessage(string.Format(StringDecoder.DecodeString("ᒯᓘᓞᓗᓍᒉᓝᓎᓖᓙᓕᓊᓝᓎᒉᓏᓒᓕᓎᒉᒋᓤᒙᓦᒋ"), DestinationFilePath));
-            string text2 = DestinationFilePath.Substring(0, DestinationFilePath.Length - text.Length) + Path.GetExtension(text);
-            if (File.Exists(text2))
+            string originalPath = DestinationFilePath.Substring(0, DestinationFilePath.Length - suffix.Length) + Path.GetExtension(suffix);
+            if (File.Exists(originalPath))
             {
-                string text3 = Path.GetDirectoryName(text2) + StringDecoder.DecodeString("ᓅᓛᓎᓖᓘᓟᓎᓍᓈ") + Path.GetFileName(text2);
-                base.Context.LogMessage(string.Format(StringDecoder.DecodeString("ᒻᓎᓗᓊᓖᓒᓗᓐᒉᓗᓘᓗᒖᓝᓎᓖᓙᓕᓊᓝᓎᒉᓏᓒᓕᓎᒉᒋᓤᒙᓦᒋ"), text2));
-                if (File.Exists(text3))
+                string movedAsidePath = Path.GetDirectoryName(originalPath) + StringDecoder.DecodeString("ᓅᓛᓎᓖᓘᓟᓎᓍᓈ") + Path.GetFileName(originalPath);
+                base.Context.LogMessage(string.Format(StringDecoder.DecodeString("ᒻᓎᓗᓊᓖᓒᓗᓐᒉᓗᓘᓗᒖᓝᓎᓖᓙᓕᓊᓝᓎᒉᓏᓒᓕᓎᒉᒋᓤᒙᓦᒋ"), originalPath));
+                if (File.Exists(movedAsidePath))
                 {
-                    File.Delete(text3);
+                    File.Delete(movedAsidePath);
                 }
-                File.Move(text2, text3);
-                RenamedFromPath = text2;
-                RenamedToPath = text3;
+                File.Move(originalPath, movedAsidePath);
+                RenamedFromPath = originalPath;
+                RenamedToPath = movedAsidePath;
             }
         }
         if (File.Exists(DestinationFilePath))
@@ -158,9 +157,9 @@ internal class FileDeployInstaller : Installer
     {
         try
         {
-            FileInfo file = new FileInfo(SourceFilePath);
-            FileInfo file2 = new FileInfo(DestinationFilePath);
-            return Crc32.Compute(file) == Crc32.Compute(file2);
+            FileInfo sourceFile = new FileInfo(SourceFilePath);
+            FileInfo destinationFile = new FileInfo(DestinationFilePath);
+            return Crc32.Compute(sourceFile) == Crc32.Compute(destinationFile);
         }
         catch
         {

@@ -287,13 +287,8 @@ namespace EPiServer.Install
 																				Parameters[StringDecoder.DecodeString("ᓎᓙᓜᓊᓍᓖᓒᓗᓞᓜᓎᓛᓗᓊᓖᓎ")],
 																				Parameters[StringDecoder.DecodeString("ᓎᓙᓜᓊᓍᓖᓒᓗᓙᓊᓜᓜᓠᓘᓛᓍ")],
 																				newInstall);
-							{
-								InstallerCollection scriptInstallerCollection = sqlInstaller.Installers;
-								Installer databaseInstaller = installer;
+                            sqlInstaller.Installers.Add(installer);
 
-								scriptInstallerCollection.Add(databaseInstaller);
-							}
-							
                             RegisterInstaller(installer, currentFile);
                             #endregion
                             break;
@@ -305,34 +300,22 @@ namespace EPiServer.Install
                             if (item.LocalFile.StartsWith(@"%SystemRoot%"))
                             {
                                 string editFileInfo = item.LocalFile.Replace(@"%SystemRoot%", @"\" + editDir + @"\");
-								{
-									InstallerCollection fileInstallerCollection = backupInstaller.Installers;
-									FileDeployInstaller systemRootFileInstaller = new FileDeployInstaller(BuildPath(false, appTempDir, item.LocalFile), BuildPath(true, appRootDir, editFileInfo));
-							
-									fileInstallerCollection.Add(systemRootFileInstaller);
-									RegisterInstaller(systemRootFileInstaller, currentFile);
-								}
+                                FileDeployInstaller systemRootFileInstaller = new FileDeployInstaller(BuildPath(false, appTempDir, item.LocalFile), BuildPath(true, appRootDir, editFileInfo));
+                                backupInstaller.Installers.Add(systemRootFileInstaller);
+                                RegisterInstaller(systemRootFileInstaller, currentFile);
                             }
                             else if (item.LocalFile.StartsWith(@"%ProgramFiles%"))
                             {
                                 string adminFileInfo = item.LocalFile.Replace(@"%ProgramFiles%", @"\" + adminDir + @"\");
-								{
-									InstallerCollection fileInstallerCollection = backupInstaller.Installers;
-									FileDeployInstaller systemRootFileInstaller = new FileDeployInstaller(BuildPath(false, appTempDir, item.LocalFile), BuildPath(true, appRootDir, adminFileInfo));
-
-									fileInstallerCollection.Add(systemRootFileInstaller);
-									RegisterInstaller(systemRootFileInstaller, currentFile);
-								}
+                                FileDeployInstaller systemRootFileInstaller = new FileDeployInstaller(BuildPath(false, appTempDir, item.LocalFile), BuildPath(true, appRootDir, adminFileInfo));
+                                backupInstaller.Installers.Add(systemRootFileInstaller);
+                                RegisterInstaller(systemRootFileInstaller, currentFile);
                             }
                             else
                             {
-								{
-									InstallerCollection fileInstallerCollection = backupInstaller.Installers;
-									FileDeployInstaller systemRootFileInstaller = new FileDeployInstaller(BuildPath(false, appTempDir, item.LocalFile), BuildPath(true, appRootDir, item.LocalFile));
-
-									fileInstallerCollection.Add(systemRootFileInstaller);
-									RegisterInstaller(systemRootFileInstaller, currentFile);
-								}
+                                FileDeployInstaller systemRootFileInstaller = new FileDeployInstaller(BuildPath(false, appTempDir, item.LocalFile), BuildPath(true, appRootDir, item.LocalFile));
+                                backupInstaller.Installers.Add(systemRootFileInstaller);
+                                RegisterInstaller(systemRootFileInstaller, currentFile);
                             }
                             #endregion
                             break;
@@ -340,23 +323,15 @@ namespace EPiServer.Install
                             currentFile = "Update of WebConfig file <" + item.LocalFile + ">";
                             
 							#region FileInstaller
-							{
-								InstallerCollection fileInstallerCollection = backupInstaller.Installers;
-								FileDeployInstaller webConfigFileinstaller = new FileDeployInstaller(BuildPath(false, appTempDir, item.LocalFile), BuildPath(true, appRootDir, item.LocalFile));
-
-								fileInstallerCollection.Add(webConfigFileinstaller);
-							}
+                            FileDeployInstaller webConfigFileinstaller = new FileDeployInstaller(BuildPath(false, appTempDir, item.LocalFile), BuildPath(true, appRootDir, item.LocalFile));
+                            backupInstaller.Installers.Add(webConfigFileinstaller);
 							
 							#endregion
 							
 							#region WebConfigInstaller
-							{
-								InstallerCollection webconfigInstallerCollection = configInstaller.Installers;
-								ParameterConfigInstaller wbConfigInstaller = new ParameterConfigInstaller(BuildPath(true, appRootDir, item.LocalFile));
-
-								webconfigInstallerCollection.Add(wbConfigInstaller);
-								RegisterInstaller(wbConfigInstaller, currentFile);
-							}
+                            ParameterConfigInstaller wbConfigInstaller = new ParameterConfigInstaller(BuildPath(true, appRootDir, item.LocalFile));
+                            configInstaller.Installers.Add(wbConfigInstaller);
+                            RegisterInstaller(wbConfigInstaller, currentFile);
 							
 							#endregion
                             break;
@@ -364,16 +339,12 @@ namespace EPiServer.Install
                             currentFile = "Update or Create XML file <" + item.LocalFile + ">";
 
 							#region FileInstaller
-							{
-								InstallerCollection xmlupdateInstallerCollection = configInstaller.Installers;
-								XmlUpdateInstaller xmlinstaller = new XmlUpdateInstaller(
-									BuildPath(false, appTempDir, item.LocalFile),
-									BuildPath(true, appRootDir, item.LocalFile)
-									);
-
-								xmlupdateInstallerCollection.Add(xmlinstaller);
-								RegisterInstaller(xmlinstaller, currentFile);
-							}
+                            XmlUpdateInstaller xmlinstaller = new XmlUpdateInstaller(
+                                BuildPath(false, appTempDir, item.LocalFile),
+                                BuildPath(true, appRootDir, item.LocalFile)
+                                );
+                            configInstaller.Installers.Add(xmlinstaller);
+                            RegisterInstaller(xmlinstaller, currentFile);
 
 							#endregion
                             break;
@@ -381,17 +352,13 @@ namespace EPiServer.Install
                             currentFile = "SystemSetup <" + item.LocalFile + ">";
 
                             #region SystemSetupInstaller
-							{
-								InstallerCollection systemsetupInstallerCollection = configInstaller.Installers;
-								Win32SystemSetup.SystemSetupInstaller setupInstaller = new Win32SystemSetup.SystemSetupInstaller(
-									BuildPath(false, appTempDir, item.LocalFile),
-									BuildPath(true, appRootDir),
-									instanceID,
-									Parameters["DatabaseServer"]);
-
-								systemsetupInstallerCollection.Add(setupInstaller);
-								RegisterInstaller(setupInstaller, currentFile);
-							}
+                            Win32SystemSetup.SystemSetupInstaller setupInstaller = new Win32SystemSetup.SystemSetupInstaller(
+                                BuildPath(false, appTempDir, item.LocalFile),
+                                BuildPath(true, appRootDir),
+                                instanceID,
+                                Parameters["DatabaseServer"]);
+                            configInstaller.Installers.Add(setupInstaller);
+                            RegisterInstaller(setupInstaller, currentFile);
 
                             #endregion
                             break;
@@ -573,10 +540,10 @@ namespace EPiServer.Install
 
         internal int ComputeTimeout(long size)
         {
-            int s = (int)(size / (int)12000);//12kb/s
+            int s = (int)(size / 12000);//12kb/s
             s = (s < 10) ? 10 : s;
             s = (s > 100) ? 100 : s;
-            return s * (int)1000;
+            return s * 1000;
         }
 
         /// <summary>
