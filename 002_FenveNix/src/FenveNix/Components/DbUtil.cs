@@ -18,39 +18,39 @@ namespace FenveNix.Components
 		}
 		public static string GetDatabasePart(string connection, string name)
 		{
-			string str1 = name.ToUpper() + "=";
-			string text1 = connection;
-			int num1 = text1.ToUpper().IndexOf(str1);
-			if(num1 >= 0)
+			string key = name.ToUpper() + "=";
+			string part = connection;
+			int index = part.ToUpper().IndexOf(key);
+			if(index >= 0)
 			{
-				text1 = text1.Substring(num1 + str1.Length);
-				num1 = text1.IndexOf(";");
-				if ( num1 >= 0 )
-					text1 = text1.Substring( 0, num1 );
+				part = part.Substring(index + key.Length);
+				index = part.IndexOf(";");
+				if ( index >= 0 )
+					part = part.Substring( 0, index );
 			}
 			else
-				text1 = "";
+				part = "";
 
-			return text1;
+			return part;
 		}
 
 		public static bool UserExists(string dbserver, string userID)
 		{
-			bool flag1 = false;
+			bool exists = false;
 
 			SqlConnection conn = null;
 			try
 			{
 				conn = new SqlConnection(string.Format("server={0};database=master;Trusted_Connection=Yes", dbserver));
-				SqlCommand command1 = new SqlCommand("select name from syslogins where not name is null", conn);
-				command1.CommandType = System.Data.CommandType.Text;
+				SqlCommand command = new SqlCommand("select name from syslogins where not name is null", conn);
+				command.CommandType = System.Data.CommandType.Text;
 				conn.Open();
-				SqlDataReader reader1 = command1.ExecuteReader();
-				while ( reader1.Read() )
+				SqlDataReader reader = command.ExecuteReader();
+				while ( reader.Read() )
 				{
-					if ( userID.ToLower().Equals( ((string)reader1["name"]).ToLower() ) )
+					if ( userID.ToLower().Equals( ((string)reader["name"]).ToLower() ) )
 					{
-						flag1 = true;
+						exists = true;
 						break;
 					}
 				}
@@ -60,7 +60,7 @@ namespace FenveNix.Components
 				conn.Close();
 			}
 
-			return flag1;
+			return exists;
 		}
 
 		public static void PopulateUserList(Control owner, string dbserver, ComboBox comboBox)

@@ -107,7 +107,7 @@ namespace FenveNix.Components.SecurityChecking {
         #region Event handling
 
         public delegate void AnalyzingHandler(SiteBase siteBase);
-        private AnalyzingHandler h;
+        private AnalyzingHandler _analyzing;
 
         /// <summary>
         /// Add and remove are synchronized on the instance, so handlers can subscribe from another
@@ -116,11 +116,11 @@ namespace FenveNix.Components.SecurityChecking {
         public event AnalyzingHandler Analyzing {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add {
-                h+=value;
+                _analyzing+=value;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove {
-                h-=value;
+                _analyzing-=value;
             }
         }
 
@@ -180,7 +180,7 @@ namespace FenveNix.Components.SecurityChecking {
             SecurityCheckResultsCollection results = new SecurityCheckResultsCollection();
             bool passed = true;
 
-            AnalyzingHandler handler = h;
+            AnalyzingHandler handler = _analyzing;
             if (handler!=null)
                 handler(siteBase);
             foreach (SecurityCheck check in List) {
