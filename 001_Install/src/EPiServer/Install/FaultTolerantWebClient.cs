@@ -90,7 +90,7 @@ namespace EPiServer.Install
 
 		private class FileDownloader
 		{
-			internal ICredentials Credentials2; 
+			internal ICredentials UserCredentials; 
 			internal MemoryStream Buffer;
 
 			internal static int BufferSize = 8192;
@@ -99,8 +99,8 @@ namespace EPiServer.Install
 			{}
 
 			internal ICredentials Credentials {
-				get{ return Credentials2;}
-				set{Credentials2=value;}
+				get{ return UserCredentials;}
+				set{UserCredentials=value;}
 			}
 			internal MemoryStream DownloadedData {
 				get{return Buffer;}
@@ -125,7 +125,7 @@ namespace EPiServer.Install
 
 			public void SaveToFile(string fileName)
 			{
-				bool doDelete = false;
+				bool copied = false;
 				try
 				{
 					FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write);
@@ -140,13 +140,12 @@ namespace EPiServer.Install
 						if (fs != null)
 							fs.Close();
 					}
-					// Despite its name, doDelete set to true means the copy succeeded. A partially
-					// written file is deleted only when an exception happened.
-					doDelete = true;
+					// A partially written file is deleted only when an exception happened.
+					copied = true;
 				}
 				finally
 				{
-					if (!doDelete)
+					if (!copied)
 					{
 						try
 						{
@@ -167,7 +166,7 @@ namespace EPiServer.Install
 				WebResponse webResponse;
 				Stream rStream;
 				WebHeaderCollection headerCollection = null;
-				bool someErr = false;
+				bool fetched = false;
 				try
 				{
 					webRequest = WebRequest.Create(url);
@@ -185,9 +184,8 @@ namespace EPiServer.Install
 						if (rStream != null)
 							rStream.Close();
 					}
-					// someErr actually marks success. On success the buffer is rewound for
-					// SaveToFile, and on failure it is closed.
-					someErr = true;
+					// On success the buffer is rewound for SaveToFile, and on failure it is closed.
+					fetched = true;
 				}
 				catch(Exception ex)
 				{
@@ -202,7 +200,7 @@ namespace EPiServer.Install
 				{
 					if (DownloadedData != null)
 					{
-						if (someErr)
+						if (fetched)
 							DownloadedData.Seek(0, SeekOrigin.Begin);	
 						else
 							DownloadedData.Close();	
