@@ -42,7 +42,7 @@ namespace FenveNix.Components
 			RegistryKey rk = Registry.LocalMachine;
 			for (int i = 0; i < values.Length; i++)
 			{
-				string keyName = (string) values[i];
+				string keyName = values[i];
 				if (rk == null)
 				{
 					break;
